@@ -1,0 +1,9 @@
+namespace Assets.SimpleAndroidNotifications.Data
+{
+    public class NotificationCallback
+    {
+        public int Id;
+
+        public string Data;
+    }
+}

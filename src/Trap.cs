@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for stage traps, holding damage settings for subclasses.
+/// </summary>
+public class Trap : MonoBehaviour {
+    [SerializeField]
+    private WeaponDamage weaponDamage;
+
+    [SerializeField]
+    protected float damage;
+
+    // Use this for initialization
+    protected void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TweenCurveUIColor : TweenCurve
+{
+    /// <summary>
+    /// Tween's target.
+    /// </summary>
+
+    [SerializeField] protected Image target = null;
+
+    /// <summary>
+    /// Value to tween from.
+    /// </summary>
+
+    public Color From = Color.white;
+
+    /// <summary>
+    /// Value to tween to.
+    /// </summary>
+
+    public Color To = Color.white;
+
+    /// <summary>
+    /// Original value, restored on rollback.
+    /// </summary>
+
+    private Color origin;
+
+    void Awake()
+    {
+        if (target == null)
+        {
+            target = gameObject.GetComponent<Image>();
+        }
+    }
+
+    /// <summary>
+    /// Tween the value.
+    /// </summary>
+
+    protected override void OnUpdate(float factor)
+    {
+        // Same blend as the other color tweens, applied to a UI Image.
+        target.color = From * (1-factor) + To * factor; 
+    }
+
+    protected override bool OnPlay()
+    {
+        if (target == null) return false;
+        origin = target.color;
+        return true;
+    }
+
+    protected override void OnStop()
+    {
+    }
+
+    /// <summary>
+    /// Rollback to original values.
+    /// </summary>
+
+    public override void Rollback()
+    {
+        target.color = origin;
+    }
+}

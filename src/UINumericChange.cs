@@ -1,0 +1,63 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Text counter that animates from its shown value to a new value. It relies on the Text always
+/// holding a plain integer.
+/// </summary>
+public class UINumericChange : MonoBehaviour
+{
+    Text textField = null;
+    Coroutine ShowTotalScore;
+
+    void Awake()
+    {
+        textField = GetComponent<Text>();
+        textField.text = "0";
+    }
+
+    public void SetNumber(int number)
+    {
+        if(textField == null)
+        {
+            textField = GetComponent<Text>();
+            textField.text = "0";
+        }
+
+
+        // The start value is parsed back from the displayed text, so anything else writing
+        // non-numeric text to this field makes int.Parse throw.
+        int current_Score = int.Parse(textField.text);
+        if (current_Score == number)
+            return;
+
+        if (ShowTotalScore != null)
+        {
+            StopCoroutine(ShowTotalScore);
+        }
+        ShowTotalScore = StartCoroutine(ShowScore(current_Score, number));
+    }
+
+    IEnumerator ShowScore(int current, int number)
+    {
+        float time = 0;
+        
+        while (true) //with new function for graph Time.deltaTime is not valid.  instead to use Time.deltaTime 0.01666
+        {
+            // Lerp is clamped at t = 1, but the loop stops once time passes 0.2, so the count only
+            // covers about the first fifth of the change. The last line then jumps straight to the
+            // final number.
+            int result = (int)Mathf.Lerp(current, number, time);
+            textField.text = result.ToString();
+            time += 0.016666f;
+
+            if (time > 0.2f)
+                break;
+
+            yield return new WaitForSeconds(0.016666f);
+        }
+
+        textField.text = number.ToString();
+    }
+}
