@@ -37,7 +37,7 @@ public class AIActionNPCAttack : AIActionBase
     {
         // Does nothing unless the character is Idle and a move target is set; returning false
         // tells the caller no action started.
-        if (character.GetCurrentState == PlayCharacter.State.Idle && moveTarget != null)
+        if (character.GetCurrentState == PlayCharacter.CharacterState.none && moveTarget != null)
         {
             Vector3 distVec = moveTarget.transform.position - character.transform.position;
             distVec.y = 0f;

@@ -113,7 +113,7 @@ public class AIActionNPCMove : AIActionBase
         // progress.
         if(moveTarget != null)
         {
-            if (character.GetCurrentState == PlayCharacter.State.Idle)
+            if (character.GetCurrentState == PlayCharacter.CharacterState.none)
             {
                 Vector3 distVec = moveTarget.transform.position - character.transform.position;
                 distVec.y = 0f;

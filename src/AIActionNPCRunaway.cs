@@ -48,7 +48,7 @@ public class AIActionNPCRunaway : AIActionBase
     {
         // Only acts when Idle and fleeing from a set target; otherwise returns false and leaves
         // state untouched.
-        if (character.GetCurrentState == PlayCharacter.State.Idle && moveTarget != null)
+        if (character.GetCurrentState == PlayCharacter.CharacterState.none && moveTarget != null)
         {
             // The away-from-target direction is computed only on the first run after Stop; later
             // runs keep the previous direction and only steer it off walls.

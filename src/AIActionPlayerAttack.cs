@@ -39,7 +39,7 @@ public class AIActionPlayerAttack : AIActionBase
 	public override bool Run()
     {
         // Run only resets the attack flags; the actual approach and attack happen in Update.
-        if (character.GetCurrentState == PlayCharacter.State.Idle)
+        if (character.GetCurrentState == PlayCharacter.CharacterState.none)
         {
             attackStart = false;
             attackMoveTime = 0f;
@@ -65,7 +65,7 @@ public class AIActionPlayerAttack : AIActionBase
     void UpdateAttack()
     {
         // 공격 가능한 상태가 아니면 종료
-        if (character.GetCurrentState != PlayCharacter.State.Idle)
+        if (character.GetCurrentState != PlayCharacter.CharacterState.none)
         {
             return;
         }

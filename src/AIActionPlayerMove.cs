@@ -42,7 +42,7 @@ public class AIActionPlayerMove : AIActionBase
 	public override bool Run()
     {
         // Both paths return true, so callers cannot tell whether this action actually acted.
-        if (character.GetCurrentState == PlayCharacter.State.Idle)
+        if (character.GetCurrentState == PlayCharacter.CharacterState.none)
         {
             attackStart = false;
             attackMoveTime = 0f;
@@ -105,7 +105,7 @@ public class AIActionPlayerMove : AIActionBase
     /// </summary>
     void UpdateAttack()
     {
-        if (character.GetCurrentState != PlayCharacter.State.Idle)
+        if (character.GetCurrentState != PlayCharacter.CharacterState.none)
         {
             return;
         }

@@ -47,7 +47,7 @@ public class AIActionPlayerRunaway : AIActionBase
 	public override bool Run()
     {
         // Returns false without acting unless the character is Idle.
-        if (character.GetCurrentState == PlayCharacter.State.Idle)
+        if (character.GetCurrentState == PlayCharacter.CharacterState.none)
         {
             // 이동 대상이 있을 경우
             if (moveTarget != null)

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using GoogleMobileAds.Api;
 
 /// <summary>
 /// Plays rewarded and interstitial ads by trying each provider in priority order until one reports

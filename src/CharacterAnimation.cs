@@ -8,6 +8,9 @@ using UnityEngine.UI;
 /// </summary>
 public class CharacterAnimation : MonoBehaviour
 {
+    // Index into the animation array; 0 is the idle pose the UI screens play.
+    public enum Anim { Idle, Move, Attack1 }
+
     [SerializeField]
     private GameObject weaponDummy;
     public GameObject GetWeaponDummy { get { return weaponDummy; } }

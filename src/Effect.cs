@@ -39,7 +39,7 @@ public class Effect : MonoBehaviour {
 	/// Plays each direct child's particle system. With destroyAuto set, it returns to the pool
 	/// after the longest duration; grandchildren are not included.
 	/// </summary>
-	public void StartPlay(bool destroyAuto)
+	public void StartPlay(bool destroyAuto = true)
 	{
 		//パーティクルをプレイ
 

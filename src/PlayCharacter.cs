@@ -1823,7 +1823,7 @@ public class PlayCharacter : MonoBehaviour
 
 		{
 			// ジェムなら所持数を増やす
-			if (item.GetItemType == ItemType.gem)
+			if (item.GetItemType == PlayItemType.gem)
 			{
 				// 所持数
 				currentGemItemCount++;

@@ -2,44 +2,6 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Row of the character table: price, unlock level and UI resources for each character number.
-/// </summary>
-public class TableCharacterInfo
-{
-    public int No;
-    public string Name;
-    public int WeaponNo;
-    public int UnlockLv;
-    public string UI;
-    public string Sound;
-    public string Desc;
-    public ItemPriceType PriceType;
-    public int Price;
-    public int PriceDesc;
-    public string AimUI;
-    public float AimUIScale;
-    public int isDefault;
-}
-
-/// <summary>
-/// Stats per character No and level, along with the cost of the upgrade.
-/// </summary>
-public class TableCharacterAbilityInfo
-{
-    public int No;
-    public int Lv;
-    public ItemPriceType PriceType;
-    public int Price;
-    public int upgradeNeedAmount;
-    public int PlayRespawnTime;
-    public float hp;
-    public float damage;
-    public float moveSpeed;
-    public float dieHPBonus;
-    public float dieDamageBonus;
-}
-
-/// <summary>
 /// CharacterLv holds one level per enemy slot for the given Lv and Index.
 /// </summary>
 public class TableCharacterEnemyInfo

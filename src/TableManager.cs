@@ -37,12 +37,6 @@ public class TableCharacterAbilityInfo
     public float dieDamageBonus;            // 죽었을때 공격력 증가
 }
 
-public class TableCharacterEnemyInfo
-{
-    public int Index;                       // 순서표
-    public int[] CharacterLv;               // 레벨
-}
-
 /// <summary>
 /// Holds every game table after loading from CSV under Table/. Lookups return null, or -1 for
 /// experience, when a key is missing, so callers must check before use.

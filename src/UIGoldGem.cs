@@ -71,7 +71,7 @@ public class UIGoldGem : MonoBehaviour {
 		enable = flag;
 	}
 
-	public void Show (bool rank, bool gold) {
+	public void Show (bool rank, bool gold = true) {
 		Rank.SetActive (rank);
 		Gold.SetActive (gold);
 	}

@@ -24,7 +24,7 @@ public class UIHPInfo : MonoBehaviour
 
 	public void SetTeam(PlayerID playerID)
 	{
-		if (playerID == PlayerID.Player) {
+		if (playerID == PlayerID.blue) {
 			Fill.color = blueTeam;
 		}
 		else {

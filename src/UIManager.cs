@@ -747,7 +747,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         List<GameObject> list;
         // A red team hit uses the blue number pool and any other team uses the red pool, so the
         // colour shown is the opposite of the team passed in.
-        if (team == PlayerID.PID_Red)
+        if (team == PlayerID.red)
         {
             // The pool is emptied while numbers are on screen; when it runs dry one more copy is
             // created and then kept, so the pool only grows.

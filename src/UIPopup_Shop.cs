@@ -55,7 +55,7 @@ public class UIPopup_Shop : UIPopup
     {
          for (int i = 0; i < itemList.Count; i++)
         {
-            itemList[i].RefreshItem();
+            itemList[i].RefreshItem(ItemPriceType.gold);
         }
     }
 

@@ -678,57 +678,57 @@ public class UserDataManager : Immortal<UserDataManager>
     {
         if (Application.systemLanguage == SystemLanguage.Korean)
         {
-            userEtcInfo.languageType = (int)LanguageType.kr;
+            userEtcInfo.languageType = (int)LanguageType.KOR;
             return;
         }
         if (Application.systemLanguage == SystemLanguage.English)
         {
-            userEtcInfo.languageType = (int)LanguageType.us;
+            userEtcInfo.languageType = (int)LanguageType.ENG;
             return;
         }
         if (Application.systemLanguage == SystemLanguage.French)
         {
-            userEtcInfo.languageType = (int)LanguageType.fr;
+            userEtcInfo.languageType = (int)LanguageType.FR;
             return;
         }
         if (Application.systemLanguage == SystemLanguage.Spanish)
         {
-            userEtcInfo.languageType = (int)LanguageType.es;
+            userEtcInfo.languageType = (int)LanguageType.ES;
             return;
         }
         if (Application.systemLanguage == SystemLanguage.German)
         {
-            userEtcInfo.languageType = (int)LanguageType.de;
+            userEtcInfo.languageType = (int)LanguageType.DE;
             return;
         }
         if (Application.systemLanguage == SystemLanguage.Chinese)
         {
-            userEtcInfo.languageType = (int)LanguageType.tw;
+            userEtcInfo.languageType = (int)LanguageType.ZH_cht;
             return;
         }
         if (Application.systemLanguage == SystemLanguage.ChineseSimplified)
         {
-            userEtcInfo.languageType = (int)LanguageType.cn;
+            userEtcInfo.languageType = (int)LanguageType.ZH_chs;
             return;
         }
         if (Application.systemLanguage == SystemLanguage.Russian)
         {
-            userEtcInfo.languageType = (int)LanguageType.ru;
+            userEtcInfo.languageType = (int)LanguageType.RU;
             return;
         }
         if (Application.systemLanguage == SystemLanguage.Japanese)
         {
-            userEtcInfo.languageType = (int)LanguageType.jp;
+            userEtcInfo.languageType = (int)LanguageType.JA;
             return;
         }
         if (Application.systemLanguage == SystemLanguage.Arabic)
         {
-            userEtcInfo.languageType = (int)LanguageType.ar;
+            userEtcInfo.languageType = (int)LanguageType.AR_XA;
             return;
         }
         if (Application.systemLanguage == SystemLanguage.Vietnamese)
         {
-            userEtcInfo.languageType = (int)LanguageType.vn;
+            userEtcInfo.languageType = (int)LanguageType.VI;
         }
     }
     /// <summary>

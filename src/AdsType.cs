@@ -1,0 +1,7 @@
+/// <summary>
+/// Ad placement.
+/// </summary>
+public enum AdsType
+{
+    gameendSkip,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// How a character is moved: by its CharacterController or by its Rigidbody.
+/// </summary>
+public enum CharacterMoveType
+{
+    characterController,
+    rigitboay,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of item dropped in a match.
+/// </summary>
+public enum PlayItemType
+{
+    gem = 0,
+}

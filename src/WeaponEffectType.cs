@@ -1,0 +1,7 @@
+/// <summary>
+/// Extra effect a weapon applies on hit.
+/// </summary>
+public enum WeaponEffectType
+{
+    ice,
+}

@@ -1,0 +1,33 @@
+// Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEventBase, UnityEvent): a plain listener list.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public abstract class UnityEventBase
+	{
+	}
+
+	public class UnityEvent : UnityEventBase
+	{
+		readonly List<UnityAction> listeners = new List<UnityAction>();
+
+		public void AddListener(UnityAction call)
+		{
+			listeners.Add(call);
+		}
+
+		public void RemoveListener(UnityAction call)
+		{
+			listeners.Remove(call);
+		}
+
+		// Calls the listeners in the order they were added (a button press does this).
+		public void Invoke()
+		{
+			foreach (UnityAction call in listeners.ToArray())
+				call();
+		}
+	}
+}

@@ -1,0 +1,77 @@
+// Stand-in for Unity's UnityEngine.UI Selectable, Button, Slider and InputField: plain data holders; typed text goes
+// through onValidateInput one character at a time, as on a device.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Selectable : UIBehaviour
+	{
+	}
+
+	public class Button : Selectable, IPointerClickHandler
+	{
+		public class ButtonClickedEvent : UnityEvent
+		{
+		}
+
+		ButtonClickedEvent clickedEvent = new ButtonClickedEvent();
+
+		public ButtonClickedEvent onClick
+		{
+			get { return clickedEvent; }
+			set { clickedEvent = value; }
+		}
+
+		// A tap on the button: runs the onClick listeners when the button is active and enabled.
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			if (isActiveAndEnabled)
+				clickedEvent.Invoke();
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		float sliderValue;
+
+		public float value
+		{
+			get { return sliderValue; }
+			set { sliderValue = value; }
+		}
+	}
+
+	public class InputField : Selectable
+	{
+		public delegate char OnValidateInput(string text, int charIndex, char addedChar);
+
+		string fieldText = "";
+		OnValidateInput validateInput;
+
+		public string text
+		{
+			get { return fieldText; }
+			set { fieldText = value ?? ""; }
+		}
+
+		public OnValidateInput onValidateInput
+		{
+			get { return validateInput; }
+			set { validateInput = value; }
+		}
+
+		// Stand-in hook for the host: the player clears the field and types `typed` on the keyboard. Each character
+		// is offered to onValidateInput (Unity calls it per typed character); '\0' rejects it.
+		public void Type(string typed)
+		{
+			fieldText = "";
+			foreach (char c in typed ?? "")
+			{
+				char added = validateInput != null ? validateInput(fieldText, fieldText.Length, c) : c;
+				if (added != '\0')
+					fieldText += added;
+			}
+		}
+	}
+}
