@@ -3,6 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.SavedGame;
 
 
 /// <summary>
@@ -83,6 +86,7 @@ public class GooglePlayGame : MonoBehaviourSingleton<GooglePlayGame>
 
 	public void LogoutGPGS()
 	{
+		PlayGamesPlatform.Instance.SignOut();
 	}
 
 	/// <summary>
@@ -208,10 +212,39 @@ public class GooglePlayGame : MonoBehaviourSingleton<GooglePlayGame>
 
 	public void SaveGameData(string gameData, Action<int> result)
 	{
+		saveDataCallback = result;
+		ISavedGameClient savedGame = PlayGamesPlatform.Instance.SavedGame;
+		savedGame.OpenWithAutomaticConflictResolution(saveFileName, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, delegate (SavedGameRequestStatus status, ISavedGameMetadata game)
+		{
+			if (status != SavedGameRequestStatus.Success)
+			{
+				saveDataCallback(0);
+				return;
+			}
+			savedGame.CommitUpdate(game, new SavedGameMetadataUpdate.Builder().Build(), StringToBytes(gameData), delegate (SavedGameRequestStatus written, ISavedGameMetadata saved)
+			{
+				saveDataCallback(written == SavedGameRequestStatus.Success ? 1 : 0);
+			});
+		});
 	}
 
 	public void LoadGameData(Action<string> result)
 	{
+		loadDataCallback = result;
+		ISavedGameClient savedGame = PlayGamesPlatform.Instance.SavedGame;
+		savedGame.OpenWithAutomaticConflictResolution(saveFileName, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, delegate (SavedGameRequestStatus status, ISavedGameMetadata game)
+		{
+			if (status != SavedGameRequestStatus.Success)
+			{
+				loadDataCallback(null);
+				return;
+			}
+			savedGame.ReadBinaryData(game, delegate (SavedGameRequestStatus read, byte[] data)
+			{
+				loadedData = (read == SavedGameRequestStatus.Success && data.Length > 0) ? BytesToString(data) : null;
+				loadDataCallback(loadedData);
+			});
+		});
 	}
 
 	#endregion

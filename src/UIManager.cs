@@ -346,6 +346,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
     public void OnShowRank()
     {
+        UI_Popup.OpenPopup_Ranking();
     }
 
     public void OnPlayEnd()
@@ -852,7 +853,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
     public bool GoToBack()
     {
-        return UI_Popup.ClosePopup();
+        return UI_Popup.ClosePopup(true);
     }
 
     public void SetGemBonusMultiply()

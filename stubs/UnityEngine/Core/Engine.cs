@@ -529,10 +529,11 @@ namespace UnityEngine
 							Engine.Send(c, message, arg);
 		}
 
-		// Forgets every object and restarts the clock (a new run in the same process, e.g. a test).
+		// Forgets every object, signs the local user out and restarts the clock (a new run in the same process, e.g. a test).
 		public static void Reset()
 		{
 			Engine.Reset();
+			Social.SignOutLocalUser();
 		}
 	}
 }

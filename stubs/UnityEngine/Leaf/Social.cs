@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Social and UnityEngine.SocialPlatforms (sign-in, leaderboards, achievements):
 // Authenticate signs in a local user and answers true at once; scores and achievements are accepted and
 // dropped; the platform's own screens are printed as "[social] ...".
+// Hook: Social.SignOutLocalUser() signs the local user out again (the Play Games stand-in's SignOut calls it).
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -32,7 +33,7 @@ namespace UnityEngine
 		{
 			Texture2D picture;
 
-			public bool authenticated { get; private set; }
+			public bool authenticated { get; set; }
 			public string userName { get { return "Player"; } }
 			public string id { get { return "local-player"; } }
 
@@ -57,6 +58,11 @@ namespace UnityEngine
 		static readonly LocalUser user = new LocalUser();
 
 		public static ILocalUser localUser { get { return user; } }
+
+		public static void SignOutLocalUser()
+		{
+			user.authenticated = false;
+		}
 
 		public static void LoadAchievements(Action<IAchievement[]> callback)
 		{
