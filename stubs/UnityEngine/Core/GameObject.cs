@@ -110,12 +110,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			T[] all = GetComponentsInChildren<T>(includeInactive);
-			return all.Length > 0 ? all[0] : default(T);
-		}
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			List<T> list = new List<T>();
@@ -132,15 +126,6 @@ namespace UnityEngine
 					list.Add(t);
 			foreach (Transform child in go.transform.children)
 				Collect(child.gameObject, includeInactive, list);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-				foreach (Component c in t.gameObject.components)
-					if (c is T found && !c.destroyed)
-						return found;
-			return default(T);
 		}
 
 		public void SendMessage(string methodName, object value = null)

@@ -79,10 +79,5 @@ namespace UnityEngine
 		{
 			return Engine.FindObjectOfType(type);
 		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return Engine.FindObjectOfType(typeof(T)) as T;
-		}
 	}
 }

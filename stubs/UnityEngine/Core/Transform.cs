@@ -51,14 +51,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } }
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			return position + rotation * Mul(lossyScale, point);
@@ -132,11 +124,6 @@ namespace UnityEngine
 			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
 		}
 
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -156,17 +143,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while (t.parentTransform != null)
-					t = t.parentTransform;
-				return t;
-			}
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return children.ToArray().GetEnumerator();
@@ -175,11 +151,9 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-
 		public Rect rect
 		{
-			get { return new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y); }
+			get { return new Rect(-50f, -50f, 100f, 100f); }
 		}
 	}
 }
