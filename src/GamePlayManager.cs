@@ -72,7 +72,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 		currentState = GamePlayState.ready;
 
 		if (gameInfo.gameMode == GameMode.menu){
-			// Deaths are only processed in menu mode. Die ignores every other mode.
+			// Respawn is set in menu mode only and is never read; Die acts in Collectors mode.
 			Respawn = true;
 		}
 
@@ -370,7 +370,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 	/// player indexes. NPC killers are never resolved, so no kill message is shown for them.
 	/// </summary>
 	public void Die(PlayCharacter character, int enemy){
-		if (gameInfo.gameMode == GameMode.menu){
+		if (gameInfo.gameMode == GameMode.Collectors){
 			characterListLive.Remove(character);
 
 			//킬카운트

@@ -1,0 +1,221 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The battle: a 60 s match of the player against 3 AI rivals and 2 NPCs (the start program's stage). Physics is
+// plain, so a hit or a pickup happens when a test calls the trigger handler a collision would call.
+public class BattleTests
+{
+	static GamePlayManager Play { get { return MonoBehaviourSingleton<GamePlayManager>.instance; } }
+
+	static PlayCharacter Rival { get { return Play.GetCharacterListLive.First(c => c.GetTeamSide == PlayerID.red); } }
+
+	static GameResultInfo Result
+	{
+		get { return (GameResultInfo)typeof(GamePlayManager).GetField("gameResultInfo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Play); }
+	}
+
+	// From the lobby (first-run popups closed) through the character popup to the start of play.
+	static void StartMatch(GameRun run)
+	{
+		run.Run("UIPopup_GetCharacter.OnClose", "wait 1", "UIPopup_LevelUpCharacter.OnClose", "wait 1",
+			"UIManager.OnGameStart", "UIPopupCharacterSelect.OnSelect", "wait 8");
+		Assert.Equal(GamePlayState.play, Play.GetCurrentState);
+	}
+
+	static Collider Body(PlayCharacter character)
+	{
+		return character.GetComponentsInChildren<PlayCharacterAttribute>()[0].GetComponent<Collider>();
+	}
+
+	// The player drags and releases the right stick upwards; the thrown weapon lands on the target.
+	static void Hit(GameRun run, PlayCharacter target)
+	{
+		run.Run("wait 2", "press MobileInputController[1] 1000 200", "drag MobileInputController[1] 1000 240",
+			"release MobileInputController[1] 1000 240", "wait 0.3");
+		WeaponThrow weapon = Commands.Find("WeaponThrow").Cast<WeaponThrow>().Single(w => w.GetPlayerIndex == 0);
+		weapon.GetComponentsInChildren<WeaponDamage>()[0].OnTriggerEnter(Body(target));
+	}
+
+	// A rival's weapon with the given damage lands on the target.
+	static void RivalHit(PlayCharacter rival, PlayCharacter target, float damage)
+	{
+		GameObject prefab = rival.GetComponentsInChildren<PlayCharacterAttribute>()[0].WeaponProjectile;
+		WeaponThrow weapon = MonoBehaviourSingleton<GameObjectPool>.instance.GetItem(prefab).GetComponent<WeaponThrow>();
+		weapon.transform.position = rival.transform.position;
+		weapon.Throw(rival.GetPlayerIndex, target.transform.position - rival.transform.position, damage);
+		weapon.GetComponentsInChildren<WeaponDamage>()[0].OnTriggerEnter(Body(target));
+	}
+
+	[Fact]
+	public void AMatchFromSelectToTheLobbyPaysTheRankRewardsAndCountsTheBattle()
+	{
+		using (GameRun run = new GameRun())
+		{
+			StartMatch(run);
+			run.Run("wait 72");
+			GameResultInfo result = Result;
+			GamePlayConfig config = MonoBehaviourSingleton<GamePlayConfig>.instance;
+			int gemRank = result.characterRankGem.Single(c => c.isMe).rank, killRank = result.characterRankKill.Single(c => c.isMe).rank;
+			int gold = config.GetRankPoint(gemRank).rewardGold + config.GetRankPoint(killRank).rewardGold;
+			int exp = config.GetRankPoint(gemRank).rewardExp + config.GetRankPoint(killRank).rewardExp;
+			string screen = run.Screen;
+			Assert.Equal(4, result.characterRankGem.Length);
+			Assert.Contains("Pop_GameResult/getGold: +" + gold, screen);
+			Assert.Contains("Pop_GameResult/getExp: +" + exp, screen);
+			Assert.Contains("Pop_GameResult/gemAmount: 1/5", screen);
+			Assert.EndsWith("popups: Pop_GameResult", screen.Trim());
+
+			run.Run("UIPopupGameResult.OnSkipAds", "wait 1");
+			screen = run.Screen;
+			Assert.Contains("UI_GoldGem/Text_Gold: " + gold, screen);
+			Assert.Contains("chestBox/gemAmount: 1/5", screen);
+			Assert.EndsWith("popups: (none)", screen.Trim());
+			Assert.Equal(gold, GameRun.User.GetGold());
+			Assert.Equal(exp, GameRun.User.GetExp());
+			Assert.Equal(1, GameRun.User.GetBattleCount());
+		}
+	}
+
+	[Fact]
+	public void SticksMoveAndThrowAndAKillingHitDropsTheGemsCountsTheKillAndTheRivalRespawns()
+	{
+		using (GameRun run = new GameRun())
+		{
+			StartMatch(run);
+			PlayCharacter me = Play.GetMyCharacter, rival = Rival;
+			float x = me.transform.position.x;
+			run.Run("press MobileInputController[0] 200 200", "drag MobileInputController[0] 240 200", "wait 1",
+				"release MobileInputController[0] 240 200");
+			Assert.True(me.transform.position.x > x + 4f);
+
+			float hp = rival.GetHP();
+			Hit(run, rival);
+			Assert.True(rival.GetHP() <= hp - 19f);
+			for (int i = 0; i < 10 && rival.GetCurrentState != PlayCharacter.CharacterState.die; i++)
+				Hit(run, rival);
+			Assert.Equal(PlayCharacter.CharacterState.die, rival.GetCurrentState);
+			Assert.Equal(1, me.GetKillCount);
+			Assert.Equal(0, rival.GetCurrentGemItemCount);
+			Assert.Single(Commands.Find("DropItem"));
+			string screen = run.Screen;
+			Assert.Contains("killMessage: " + rival.GetCharacterInfo.nickName + " 被 " + me.GetCharacterInfo.nickName + "击败", screen);
+			Assert.Contains("killedUserName: " + rival.GetCharacterInfo.nickName, screen);
+			Assert.Contains("KillCountText: 1", screen);
+
+			run.Run("wait 3.5");
+			Assert.Equal(PlayCharacter.CharacterState.none, rival.GetCurrentState);
+			Assert.Contains(rival, Play.GetCharacterListLive);
+		}
+	}
+
+	[Fact]
+	public void AKilledNPCIsRemovedAndTheGemsItDropsArePickedUp()
+	{
+		using (GameRun run = new GameRun())
+		{
+			StartMatch(run);
+			PlayCharacter me = Play.GetMyCharacter;
+			PlayCharacter npc = Play.GetCharacterListLive.First(c => c.GetTeamSide == PlayerID.npc);
+			for (int i = 0; i < 5 && npc.GetCurrentState != PlayCharacter.CharacterState.die; i++)
+				Hit(run, npc);
+			run.Run("wait 1.1");
+			Assert.True(npc == null);
+			Assert.DoesNotContain(Play.GetCharacterListLive, c => c == npc);
+			Assert.Single(Commands.Find("NPCCharacter"));
+
+			// The dropped gems' colliders wake after 1 s; the player touches each one.
+			foreach (CollisionEvent gem in Commands.Find("CollisionEvent").Cast<CollisionEvent>())
+				gem.OnTriggerEnter(me.GetComponent<CharacterController>());
+			run.Run("wait 1.1");
+			Assert.Equal(1 + 3, me.GetCurrentGemItemCount);
+			Assert.Empty(Commands.Find("DropItem"));
+		}
+	}
+
+	[Fact]
+	public void AKilledPlayerPicksAnotherCharacterAfter3sAndIsRedeployedWithIt()
+	{
+		using (GameRun run = new GameRun())
+		{
+			StartMatch(run);
+			PlayCharacter me = Play.GetMyCharacter, rival = Rival;
+			int dead = me.GetCharacterNo;
+			RivalHit(rival, me, 500f);
+			Assert.Equal(PlayCharacter.CharacterState.die, me.GetCurrentState);
+			Assert.Contains("killedMessage: 您被 " + rival.GetCharacterInfo.nickName + "击败", run.Screen);
+			run.Run("wait 2.9");
+			Assert.DoesNotContain("Pop_CharacterSelect", run.Screen);
+
+			run.Run("wait 0.2");
+			UIPopupCharacterSelect popup = (UIPopupCharacterSelect)Commands.Find("UIPopupCharacterSelect").Single();
+			Assert.Equal(2, popup.GetPopupType);
+			Assert.False(Commands.Find("UIScrollItem_Character").Cast<UIScrollItem_Character>().Single(i => i.GetCharacterNo() == dead).IsSelectable());
+			int chosen = popup.GetSelectCharacterNo();
+			Assert.NotEqual(dead, chosen);
+
+			run.Run("UIPopupCharacterSelect.OnSelect");
+			Assert.Equal(chosen, me.GetCharacterNo);
+			Assert.Equal(PlayCharacter.CharacterState.none, me.GetCurrentState);
+			Assert.Equal(100f, me.GetHP());
+			Assert.True(me.Immortal);
+			Assert.Contains(me, Play.GetCharacterListLive);
+			Assert.DoesNotContain("Pop_CharacterSelect", run.Screen);
+		}
+	}
+
+	[Fact]
+	public void EnoughExpRaisesTheGradeAndTheResultOpensTheLevelUpAndGrantsItsCharacters()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameRun.User.AddExp(90);
+			StartMatch(run);
+			run.Run("wait 72");
+			Assert.Equal(2, GameRun.User.GetGrade());
+			Assert.NotNull(GameRun.User.GetCharacterInfo(3));
+			string screen = run.Screen;
+			Assert.Contains("Pop_LevelUp/gradeText: 2", screen);
+			Assert.EndsWith("popups: Pop_GameResult, Pop_LevelUp", screen.Trim());
+
+			run.Run("UIPopup_LevelUp.OnClose", "wait 1");
+			screen = run.Screen;
+			Assert.Contains("Popup_GetCharacter/characterName: Mage", screen);
+			run.Run("UIPopup_GetCharacter.OnClose", "wait 8");
+			Assert.Contains("Pop_GameResult/gemAmount: 1/5", run.Screen);
+		}
+	}
+
+	[Fact]
+	public void TheGemPayoutStopsAtTheChestsNeedAndAPlayerEndingWithoutGemsMayRestoreThem()
+	{
+		// Battle 3 multiplies the player's gem by 3, but the chest (4 of 5 gems) takes only 1 more.
+		using (GameRun run = new GameRun())
+		{
+			GameRun.User.AddGem(4);
+			GameRun.User.UpdateBattleCount();
+			GameRun.User.UpdateBattleCount();
+			StartMatch(run);
+			run.Run("wait 72");
+			Assert.Equal(3, Result.gemMultiply);
+			Assert.Equal(1, Result.gem);
+			Assert.Equal(5, GameRun.User.GetGem());
+			Assert.Contains("Pop_GameResult/gemAmount: 5/5", run.Screen);
+		}
+
+		// Killed and never redeployed, the player ends with no gems: the one it lost is offered back.
+		using (GameRun run = new GameRun())
+		{
+			StartMatch(run);
+			RivalHit(Rival, Play.GetMyCharacter, 500f);
+			run.Run("wait 72");
+			Assert.Equal(0, Result.gem);
+			Assert.Equal(1, Result.restoreGem);
+			Assert.Contains("Popup_GemRestore/gemAmount: 1", run.Screen);
+			run.Run("UIPopup_GemRestore.OnOK", "wait 8");
+			Assert.Equal(1, GameRun.User.GetGem());
+			Assert.Contains("Pop_GameResult/gemAmount: 1/5", run.Screen);
+		}
+	}
+}
