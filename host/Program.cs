@@ -15,6 +15,8 @@ public static class Program
 			Console.WriteLine("> " + line);
 			if (!commands.Run(line))
 				return 0;
+			if (Application.isQuitRequested)
+				break;
 		}
 		commands.Run("quit");
 		return 0;
