@@ -5,20 +5,9 @@ namespace UnityEngine.UI
 {
 	public abstract class Graphic : UIBehaviour
 	{
-		Color graphicColor = Color.white;
-		Material graphicMaterial;
+		public Color color { get; set; } = Color.white;
 
-		public Color color
-		{
-			get { return graphicColor; }
-			set { graphicColor = value; }
-		}
-
-		public Material material
-		{
-			get { return graphicMaterial; }
-			set { graphicMaterial = value; }
-		}
+		public Material material { get; set; }
 	}
 
 	public abstract class MaskableGraphic : Graphic
@@ -27,14 +16,9 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		Sprite imageSprite;
 		float imageFillAmount = 1f;
 
-		public Sprite sprite
-		{
-			get { return imageSprite; }
-			set { imageSprite = value; }
-		}
+		public Sprite sprite { get; set; }
 
 		// Unity clamps the fill to 0..1.
 		public float fillAmount
@@ -47,7 +31,6 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		string textValue = "";
-		int textFontSize = 14;
 
 		public string text
 		{
@@ -55,10 +38,6 @@ namespace UnityEngine.UI
 			set { textValue = value ?? ""; }
 		}
 
-		public int fontSize
-		{
-			get { return textFontSize; }
-			set { textFontSize = value; }
-		}
+		public int fontSize { get; set; } = 14;
 	}
 }

@@ -9,28 +9,12 @@ namespace UnityEngine.UI
 
 	public class ScrollRect : UIBehaviour
 	{
-		bool scrollHorizontal = true;
-		bool scrollVertical = true;
-		float verticalPosition = 1f;
+		public bool horizontal { get; set; } = true;
 
-		public bool horizontal
-		{
-			get { return scrollHorizontal; }
-			set { scrollHorizontal = value; }
-		}
-
-		public bool vertical
-		{
-			get { return scrollVertical; }
-			set { scrollVertical = value; }
-		}
+		public bool vertical { get; set; } = true;
 
 		// 1 is the top, 0 the bottom.
-		public float verticalNormalizedPosition
-		{
-			get { return verticalPosition; }
-			set { verticalPosition = value; }
-		}
+		public float verticalNormalizedPosition { get; set; } = 1f;
 	}
 
 	public class AspectRatioFitter : UIBehaviour, ILayoutController

@@ -15,31 +15,19 @@ namespace UnityEngine.UI
 		{
 		}
 
-		ButtonClickedEvent clickedEvent = new ButtonClickedEvent();
-
-		public ButtonClickedEvent onClick
-		{
-			get { return clickedEvent; }
-			set { clickedEvent = value; }
-		}
+		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
 		// A tap on the button: runs the onClick listeners when the button is active and enabled.
 		public void OnPointerClick(PointerEventData eventData)
 		{
 			if (isActiveAndEnabled)
-				clickedEvent.Invoke();
+				onClick.Invoke();
 		}
 	}
 
 	public class Slider : Selectable
 	{
-		float sliderValue;
-
-		public float value
-		{
-			get { return sliderValue; }
-			set { sliderValue = value; }
-		}
+		public float value { get; set; }
 	}
 
 	public class InputField : Selectable
@@ -47,7 +35,6 @@ namespace UnityEngine.UI
 		public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
 		string fieldText = "";
-		OnValidateInput validateInput;
 
 		public string text
 		{
@@ -55,11 +42,7 @@ namespace UnityEngine.UI
 			set { fieldText = value ?? ""; }
 		}
 
-		public OnValidateInput onValidateInput
-		{
-			get { return validateInput; }
-			set { validateInput = value; }
-		}
+		public OnValidateInput onValidateInput { get; set; }
 
 		// Stand-in hook for the host: the player clears the field and types `typed` on the keyboard. Each character
 		// is offered to onValidateInput (Unity calls it per typed character); '\0' rejects it.
@@ -68,7 +51,7 @@ namespace UnityEngine.UI
 			fieldText = "";
 			foreach (char c in typed ?? "")
 			{
-				char added = validateInput != null ? validateInput(fieldText, fieldText.Length, c) : c;
+				char added = onValidateInput != null ? onValidateInput(fieldText, fieldText.Length, c) : c;
 				if (added != '\0')
 					fieldText += added;
 			}
