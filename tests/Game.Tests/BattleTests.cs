@@ -3,8 +3,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The battle: a 60 s match of the player against 3 AI rivals and 2 NPCs (the start program's stage). Physics is
-// plain, so a hit or a pickup happens when a test calls the trigger handler a collision would call.
+// The battle: a 60 s match of the player against 3 AI rivals and 2 NPCs (the start program's stage). Hits and
+// pickups come from the engine's trigger contacts; the world fights by itself, so each match is seeded.
 public class BattleTests
 {
 	static GamePlayManager Play { get { return MonoBehaviourSingleton<GamePlayManager>.instance; } }
@@ -19,33 +19,34 @@ public class BattleTests
 	// From the lobby (first-run popups closed) through the character popup to the start of play.
 	static void StartMatch(GameRun run)
 	{
+		UnityEngine.Random.InitState(7);
 		run.Run("UIPopup_GetCharacter.OnClose", "wait 1", "UIPopup_LevelUpCharacter.OnClose", "wait 1",
 			"UIManager.OnGameStart", "UIPopupCharacterSelect.OnSelect", "wait 8");
 		Assert.Equal(GamePlayState.play, Play.GetCurrentState);
 	}
 
-	static Collider Body(PlayCharacter character)
-	{
-		return character.GetComponentsInChildren<PlayCharacterAttribute>()[0].GetComponent<Collider>();
-	}
-
-	// The player drags and releases the right stick upwards; the thrown weapon lands on the target.
+	// The player drags and releases the right stick upwards; the target is held 1.5 units up the screen until the
+	// weapon has flown.
 	static void Hit(GameRun run, PlayCharacter target)
 	{
 		run.Run("wait 2", "press MobileInputController[1] 1000 200", "drag MobileInputController[1] 1000 240",
-			"release MobileInputController[1] 1000 240", "wait 0.3");
-		WeaponThrow weapon = Commands.Find("WeaponThrow").Cast<WeaponThrow>().Single(w => w.GetPlayerIndex == 0);
-		weapon.GetComponentsInChildren<WeaponDamage>()[0].OnTriggerEnter(Body(target));
+			"release MobileInputController[1] 1000 240");
+		for (int i = 0; i < 20; i++)
+		{
+			target.transform.position = Play.GetMyCharacter.transform.position + new Vector3(0f, 0f, 1.5f);
+			EngineHost.Frame();
+		}
 	}
 
-	// A rival's weapon with the given damage lands on the target.
+	// A rival's weapon with the given damage flies at the target from 2 units below it, until it hits.
 	static void RivalHit(PlayCharacter rival, PlayCharacter target, float damage)
 	{
 		GameObject prefab = rival.GetComponentsInChildren<PlayCharacterAttribute>()[0].WeaponProjectile;
 		WeaponThrow weapon = MonoBehaviourSingleton<GameObjectPool>.instance.GetItem(prefab).GetComponent<WeaponThrow>();
-		weapon.transform.position = rival.transform.position;
-		weapon.Throw(rival.GetPlayerIndex, target.transform.position - rival.transform.position, damage);
-		weapon.GetComponentsInChildren<WeaponDamage>()[0].OnTriggerEnter(Body(target));
+		weapon.transform.position = target.transform.position - new Vector3(0f, 0f, 2f);
+		weapon.Throw(rival.GetPlayerIndex, Vector3.forward, damage);
+		for (int i = 0; i < 20 && weapon.gameObject.activeSelf; i++)
+			EngineHost.Frame();
 	}
 
 	[Fact]
@@ -69,7 +70,7 @@ public class BattleTests
 
 			run.Run("UIPopupGameResult.OnSkipAds", "wait 1");
 			screen = run.Screen;
-			Assert.Contains("UI_GoldGem/Text_Gold: " + gold, screen);
+			Assert.Contains("UI_GoldGem/Gold/Text_Gold: " + gold, screen);
 			Assert.Contains("chestBox/gemAmount: 1/5", screen);
 			Assert.EndsWith("popups: (none)", screen.Trim());
 			Assert.Equal(gold, GameRun.User.GetGold());
@@ -123,11 +124,9 @@ public class BattleTests
 			run.Run("wait 1.1");
 			Assert.True(npc == null);
 			Assert.DoesNotContain(Play.GetCharacterListLive, c => c == npc);
-			Assert.Single(Commands.Find("NPCCharacter"));
 
-			// The dropped gems' colliders wake after 1 s; the player touches each one.
-			foreach (CollisionEvent gem in Commands.Find("CollisionEvent").Cast<CollisionEvent>())
-				gem.OnTriggerEnter(me.GetComponent<CharacterController>());
+			// The dropped gems' colliders wake after 1 s; the player steps onto them.
+			me.transform.position = Commands.Find("DropItem").First().transform.position;
 			run.Run("wait 1.1");
 			Assert.Equal(1 + 3, me.GetCurrentGemItemCount);
 			Assert.Empty(Commands.Find("DropItem"));

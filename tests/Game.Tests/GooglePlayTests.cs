@@ -21,7 +21,7 @@ public class GooglePlayTests
 				"UIPopup_Setting.OnLoad", "UIPopup_Notice.OnOK");
 			Assert.Contains("Pop_Notice/notice: Saved game loaded. The game will restart.", run.Screen);
 			run.Run("UIPopup_Notice.OnOK", "wait 1");
-			Assert.Contains("UI_GoldGem/Text_Gold: 5000", run.Screen);
+			Assert.Contains("UI_GoldGem/Gold/Text_Gold: 5000", run.Screen);
 			Assert.Null(GameRun.User.GetCharacterInfo(4));
 		}
 	}

@@ -12,7 +12,7 @@ public class LobbyStartTests
 		{
 			Assert.Equal(new List<int> { 1, 2, 6 }, GameRun.User.GetUserCharacterNoList());
 			string screen = run.Screen;
-			Assert.Contains("UI_GoldGem/Text_Gold: 0", screen);
+			Assert.Contains("UI_GoldGem/Gold/Text_Gold: 0", screen);
 			Assert.Contains("LvExp/gradeText: 1", screen);
 			Assert.Contains("LvExp/expText: 0/100", screen);
 			Assert.Contains("chestBox/gemAmount: 0/5", screen);

@@ -80,7 +80,7 @@ public class LobbyTests
 			Assert.Equal(2, User.GetCharacterInfo(no).lv);
 			Assert.Equal(3, User.GetCharacterInfo(no).amount);
 			Assert.Equal(4300, User.GetGold());
-			Assert.Contains("Pop_CharacterSelect/currentLv: 2", run.Screen);
+			Assert.Contains("Pop_CharacterSelect/UpgradeInfo/currentLv: 2", run.Screen);
 		}
 	}
 
@@ -242,6 +242,7 @@ public class LobbyTests
 			run.Run("key Escape");
 			Assert.Equal("popups: (none)", Popups(run));
 			Assert.Contains("[exit]", Output(run, "key Escape"));
+			Assert.True(Application.isQuitRequested);
 		}
 	}
 
@@ -299,13 +300,14 @@ public class LobbyTests
 		{
 			run.Run(ToLobby);
 			run.Run("UIMainChestBox.OnOpenBox");
-			Assert.Contains("chestBox/guideText: Collect gems in battle to open the chest.", run.Screen);
+			Assert.Contains("chestBox/guide/guideText: Collect gems in battle to open the chest.", run.Screen);
 
 			WinGems(5);
+			Assert.DoesNotContain("guideText", run.Screen);
 			run.Run("UIMainChestBox.OnOpenBox", "UIPopup_ChestOpen.OnClose");
 			WinGems(10);
 			run.Run("wait 4", "UIMainChestBox.OnOpenBox");
-			Assert.Contains("chestBox/guideText: The chest is not ready yet. Wait for the timer.", run.Screen);
+			Assert.Contains("chestBox/guide/guideText: The chest is not ready yet. Wait for the timer.", run.Screen);
 			Assert.Equal(10, User.GetGem());
 			Assert.Equal("popups: (none)", Popups(run));
 

@@ -68,7 +68,7 @@ public class RankTests
 			Assert.EndsWith("KR", key);
 			string nickName = GameRun.User.GetNickName();
 			Assert.Matches("^玩家[0-9]+$", nickName);
-			Assert.Contains("UI_Main/NickNameText: " + nickName, run.Screen);
+			Assert.Contains("UI_Main/NickName/NickNameText: " + nickName, run.Screen);
 		}
 	}
 
@@ -106,7 +106,7 @@ public class RankTests
 			SendScore(run, GameRun.User.GetFullUserKey(), TopScore(run) + 1);
 			string name = "Neo" + System.Random.Shared.Next(100000, 1000000);
 			run.Run("UIManager.OpenChangeNickName", "UIPopup_ChangeNickName.inputNickName = " + name, "UIPopup_ChangeNickName.OnOK", "wait 1");
-			Assert.Contains("UI_Main/NickNameText: " + name, run.Screen);
+			Assert.Contains("UI_Main/NickName/NickNameText: " + name, run.Screen);
 
 			run.Run("UIManager.OnShowRank", "wait 1");
 			Assert.Equal(name, Rows(run.Screen, "UserNameText")[0]);
@@ -170,7 +170,7 @@ public class RankTests
 			{
 				// The key is made, but no nickname comes back: the lobby keeps the save's default one.
 				Assert.Equal(12, GameRun.User.GetUserKey().Length);
-				Assert.Contains("UI_Main/NickNameText: 您", run.Screen);
+				Assert.Contains("UI_Main/NickName/NickNameText: 您", run.Screen);
 				Assert.Contains("popups: Popup_GetCharacter", run.Screen);
 
 				run.Run("UIManager.OnShowRank", "wait 1");

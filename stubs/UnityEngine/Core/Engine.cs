@@ -216,7 +216,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// One frame: Start, Update, coroutines, LateUpdate, end-of-frame coroutines, destruction, scene load.
+		// One frame: Start, trigger contacts, Update, coroutines, LateUpdate, end-of-frame coroutines, destruction, scene load.
 		internal static void Frame(float step)
 		{
 			Time.unscaledStep = step;
@@ -230,6 +230,7 @@ namespace UnityEngine
 					c.started = true;
 					Send(c, "Start");
 				}
+			Contacts.Step();
 			foreach (Component c in snapshot)
 				if (Live(c) && c.started)
 					Send(c, "Update");
@@ -455,11 +456,13 @@ namespace UnityEngine
 			ticking.Clear();
 			coroutines.Clear();
 			toDestroy.Clear();
+			Contacts.Reset();
 			pendingScene = -1;
 			exceptions = 0;
 			Time.timeExact = Time.realtimeExact = 0;
 			Time.frameCount = 0;
 			Time.timeScale = 1f;
+			Application.isQuitRequested = false;
 		}
 	}
 

@@ -2,7 +2,7 @@
 // checks, toast and exit). Nothing throws. CallStatic<T>(method) answers from AndroidJavaClass.Answers, keyed
 // "<class>.<method>", else default(T): so "com.xss.qmyd.vivo.a.b" answers 0 (no ad / unpaid) until test code sets
 // e.g. AndroidJavaClass.Answers["com.xss.qmyd.vivo.a.b"] = 1 (paid). The void CallStatic prints the call,
-// e.g. "[toast] text" or "[exit]".
+// e.g. "[toast] text" or "[exit]"; exit also ends the app (Application.Quit).
 using System;
 using System.Collections.Generic;
 
@@ -32,6 +32,8 @@ namespace UnityEngine
 		{
 			string text = args == null || args.Length == 0 ? "" : " " + string.Join(" ", args);
 			Console.WriteLine("[" + methodName + "]" + text);
+			if (methodName == "exit")
+				Application.Quit();
 		}
 
 		public void Dispose()

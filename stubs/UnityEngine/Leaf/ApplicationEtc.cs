@@ -43,7 +43,7 @@ namespace UnityEngine
 		public static string identifier { get { return "com.example.game"; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isQuitRequested { get; private set; }
+		public static bool isQuitRequested { get; internal set; }
 
 		public static string persistentDataPath
 		{

@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics types: Physics, Ray, RaycastHit, LayerMask, Collider, CapsuleCollider,
-// CharacterController, Rigidbody and their enums. Plain data holders: raycasts hit nothing, forces move nothing;
-// CharacterController.Move moves the transform by its motion.
+// CharacterController, Rigidbody and their enums. Raycasts hit nothing, forces move nothing; CharacterController.Move
+// moves the transform by its motion. Trigger contacts are the one physics rule (Contacts, stepped each frame).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -76,6 +76,10 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+
+		// The collider as an upright cylinder on the ground plane; a plain collider is a small one.
+		internal virtual float Radius { get { return 0.25f; } }
 	}
 
 	public class CapsuleCollider : Collider
@@ -83,6 +87,8 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
+
+		internal override float Radius { get { return radius; } }
 	}
 
 	public class CharacterController : Collider
@@ -90,6 +96,8 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
+
+		internal override float Radius { get { return radius; } }
 
 		public CollisionFlags Move(Vector3 motion)
 		{
@@ -107,6 +115,97 @@ namespace UnityEngine
 
 		public void AddForce(Vector3 force)
 		{
+		}
+	}
+
+	// Trigger contacts, one step a frame: two enabled colliders on active objects touch when their ground-plane
+	// distance is under the sum of their radii. A pair counts when one is a trigger and one has a Rigidbody (on
+	// itself or a parent) or is a CharacterController. When a pair starts touching, OnTriggerEnter(other) goes to
+	// each collider's object and to its Rigidbody's object; a pair that stops touching, or loses a side, is forgotten.
+	internal static class Contacts
+	{
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+		internal static void Step()
+		{
+			List<Collider> colliders = new List<Collider>();
+			foreach (GameObject go in Engine.objects)
+				if (!go.destroyed && go.activeInHierarchy)
+					foreach (Component c in go.components)
+						if (c is Collider collider && collider.enabled && !c.destroyed)
+							colliders.Add(collider);
+			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			List<(Collider, Collider)> entered = new List<(Collider, Collider)>();
+			for (int i = 0; i < colliders.Count; i++)
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider a = colliders[i], b = colliders[j];
+					if (!Counts(a, b) || !Touch(a, b))
+						continue;
+					now.Add((a, b));
+					if (!touching.Contains((a, b)) && !touching.Contains((b, a)))
+						entered.Add((a, b));
+				}
+			touching = now;
+			foreach ((Collider a, Collider b) in entered)
+			{
+				Enter(a, b);
+				Enter(b, a);
+			}
+		}
+
+		internal static void Reset()
+		{
+			touching.Clear();
+		}
+
+		static bool Counts(Collider a, Collider b)
+		{
+			return (a.isTrigger || b.isTrigger) && (Moves(a) || Moves(b));
+		}
+
+		static bool Moves(Collider c)
+		{
+			return c is CharacterController || Body(c) != null;
+		}
+
+		static Rigidbody Body(Collider c)
+		{
+			for (Transform t = c.transform; t != null; t = t.parent)
+				foreach (Component component in t.gameObject.components)
+					if (component is Rigidbody body && !component.destroyed)
+						return body;
+			return null;
+		}
+
+		static bool Touch(Collider a, Collider b)
+		{
+			Vector3 d = a.transform.position - b.transform.position;
+			float reach = a.Radius + b.Radius;
+			return d.x * d.x + d.z * d.z < reach * reach;
+		}
+
+		// A handler may have switched either side off; then the rest of the pair's messages are not sent.
+		static void Enter(Collider self, Collider other)
+		{
+			if (!Live(self) || !Live(other))
+				return;
+			Send(self.gameObject, other);
+			Rigidbody body = Body(self);
+			if (body != null && body.gameObject != self.gameObject && Live(self))
+				Send(body.gameObject, other);
+		}
+
+		static bool Live(Collider c)
+		{
+			return !c.destroyed && c.enabled && c.gameObject.activeInHierarchy;
+		}
+
+		static void Send(GameObject go, Collider other)
+		{
+			foreach (Component c in go.components.ToArray())
+				if (!c.destroyed)
+					Engine.Send(c, "OnTriggerEnter", other);
 		}
 	}
 }
