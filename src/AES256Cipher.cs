@@ -29,6 +29,8 @@ class AES256Cipher
 			}
 			encrypted = ms.ToArray();
 		}
+		encrypt.Dispose();
+		aes.Dispose();
 
 		return System.Convert.ToBase64String(encrypted);
 	}
@@ -57,6 +59,8 @@ class AES256Cipher
 
 			xBuff = ms.ToArray();
 		}
+		decrypt.Dispose();
+		aes.Dispose();
 
 		return Encoding.UTF8.GetString(xBuff);
 	}

@@ -110,14 +110,14 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
         string os = SystemInfo.operatingSystem;
 
         // Reads the three characters after the first '-' in the OS description as a number, logged
-        // below as apiLevel; int.Parse throws if they aren't numeric, which ends Start before
-        // Agreement is hidden.
-        int os_ver = int.Parse(os.Substring(os.IndexOf("-") + 1, 3));
+        // below as apiLevel; characters that aren't a number (no '-', as on iOS) leave it 0.
+        int os_ver = 0;
+        int.TryParse(os.Substring(os.IndexOf("-") + 1, 3), out os_ver);
         int os_ver_minor = 0;
 
         Debug.Log("apiLevel " + os_ver + " " + os_ver_minor);
 
-        // Values below 21 turn custom video banners off for this session.
+        // Values below 21, or no API level at all, turn custom video banners off for this session.
         if (os_ver < 21)
         {
             videoFailed = true;
@@ -212,6 +212,7 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
         if (www.isNetworkError)
         {
             Debug.Log(www.error);
+            www.Dispose();
             readyCB(false);
         }
         else
@@ -228,6 +229,7 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
                 {
                     writeStringToFile("1\n", "bannerinfo3.txt");
                     SaveBannerTime();
+                    www.Dispose();
                     readyCB(false);
                     yield break;
                 }
@@ -236,6 +238,7 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
                 {
                     writeStringToFile("1\n", "bannerinfo3.txt");
                     SaveBannerTime();
+                    www.Dispose();
                     readyCB(false);
                     yield break;
                 }
@@ -293,7 +296,7 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
                         {
                             checkCount--;
 
-                            if (checkCount == 0)
+                            if (checkCount == 0 && finish != null)
                                 finish(1);
                         }));
                     }
@@ -309,9 +312,15 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
                     }
                 }
             }
+
+            // A list with no entries starts no download, so it is finished here.
+            if (checkCount == 0)
+                finish(1);
         }
         catch (Exception Ex)
         {
+            // Downloads already started must not report success after this failure.
+            finish = null;
             readyCB(false);
         }
     }
@@ -346,7 +355,8 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
                 yield break;
             }
 
-            ParseDataLocal(data);
+            if (!ParseDataLocal(data))
+                yield break;
 
             ready = true;
             if (bannerList.Count > 0)
@@ -356,7 +366,7 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
         }
     }
 
-    void ParseDataLocal(string[] getData)
+    bool ParseDataLocal(string[] getData)
     {
         BannerInfo bannerInfo = null;
 
@@ -400,12 +410,14 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
         catch (Exception Ex)
         {
             readyCB(false);
+            return false;
         }
+        return true;
     }
 
     /// <summary>
     /// Saves the response body under the URL's last path segment, e.g. a/b/x.png becomes x.png in
-    /// the storage folder, overwriting any earlier copy. fileName stays unset on a network error,
+    /// the storage folder, overwriting any earlier copy. fileName stays unset on a network or HTTP error,
     /// and ParseData only counts the 1 or 0 passed to finish.
     /// </summary>
     IEnumerator DownloadResFile(BannerInfo info, Action<int> finish)
@@ -414,9 +426,10 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
 
         yield return www.SendWebRequest();
 
-        if (www.isNetworkError)
+        if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log(www.error);
+            www.Dispose();
             finish(0);
         }
         else
@@ -428,11 +441,13 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
             if (path == null)
             {
                 info.fileName = "";
+                www.Dispose();
                 finish(0);
                 yield break;
             }
 
             File.WriteAllBytes(path, www.downloadHandler.data);
+            www.Dispose();
 
             info.fileName = fileName;
 
@@ -508,6 +523,7 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
 
                 // The lambda captures selectIndex, so a click opens the store page for the banner
                 // shown, logs the click and then closes.
+                bannerImageFull.GetComponent<Button>().onClick.RemoveAllListeners();
                 bannerImageFull.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     Application.OpenURL(string.Format("https://play.google.com/store/apps/details?id={0}", bannerList[selectIndex].productID));
@@ -541,6 +557,7 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
                 AdsVideo.GetComponent<VideoPlayer>().url = path;
                 AdsVideo.GetComponent<VideoPlayer>().Play();
 
+                bannerVideoFull.GetComponent<Button>().onClick.RemoveAllListeners();
                 bannerVideoFull.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     Application.OpenURL(string.Format("https://play.google.com/store/apps/details?id={0}", bannerList[selectIndex].productID));

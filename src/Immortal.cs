@@ -34,7 +34,10 @@ public class Immortal<T> : MonoBehaviour where T : Immortal<T>
 				}
 				else
 				{
-					m_Instance.Init();
+					// Init sets up only while the field is empty, so the found object is handed to it that way.
+					T found = m_Instance;
+					m_Instance = null;
+					found.Init();
 				}
 			}
 			return m_Instance;

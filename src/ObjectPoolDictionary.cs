@@ -53,7 +53,7 @@ public class ObjectPoolDictionary<T, K> where K : class
 		// For UnityEngine.Object values, == null is also true for destroyed objects, so those
 		// entries are dropped too.
 		foreach (T key in dictObject.Keys)
-			if (dictObject[key] == null)
+			if (dictObject[key] == null || dictObject[key] is Object unityObject && unityObject == null)
 				list.Add(key);
 
 		for (int i = 0; i < list.Count; i++)

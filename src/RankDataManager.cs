@@ -110,6 +110,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 				catch (System.Exception e)
 				{
 					Debug.LogError("RequestCheckUserKeyWWW Error");
+					if (sendResult != null) sendResult(0, null);
 				}
 			}
 		}
@@ -189,6 +190,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 				catch (System.Exception e)
 				{
 					Debug.LogError("RequestSendScoreWWW Error");
+					if (sendResult != null) sendResult(0);
 				}
 			}
 		}
@@ -266,6 +268,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 				catch (System.Exception e)
 				{
 					Debug.LogError("RequestGetMyRankWWW Error");
+					if (sendResult != null) sendResult(0);
 				}
 			}
 		}
@@ -378,6 +381,12 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 				catch (System.Exception e)
 				{
 					Debug.LogError("RequestGetRankListWWW Error");
+					if (rankList != null)
+					{
+						rankList.rankUserList.Clear();
+						rankList = null;
+					}
+					if (sendResult != null) sendResult(null);
 				}
 			}
 		}
@@ -440,6 +449,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 				catch (System.Exception e)
 				{
 					Debug.LogError("RequestChangeNickNameWWW Error");
+					if (sendResult != null) sendResult(0);
 				}
 			}
 		}
@@ -514,6 +524,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 				catch (System.Exception e)
 				{
 					Debug.LogError("RequestGetPrevSeasonWWW Error");
+					if (sendResult != null) sendResult(0, 0);
 				}
 			}
 		}
@@ -575,6 +586,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 				catch (System.Exception e)
 				{
 					Debug.LogError("RequestGetSeasonInfoWWW Error");
+					if (sendResult != null) sendResult(0);
 				}
 			}
 		}

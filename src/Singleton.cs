@@ -10,13 +10,14 @@ public class Singleton<T> where T : class, new()
 	{
 		get
 		{
-			// The null check sits outside the lock and is not repeated inside, so two threads can
-			// each create an instance.
+			// The null check is repeated inside the lock, so two threads never each create an
+			// instance.
 			if (m_instance == null)
 			{
 				lock (_syncobj)
 				{
-					m_instance = Activator.CreateInstance<T>();
+					if (m_instance == null)
+						m_instance = Activator.CreateInstance<T>();
 				}
 			}
 

@@ -191,10 +191,8 @@ public class TableManager : Singleton<TableManager>
     /// </summary>
     public TableCharacterAbilityInfo GetCharacterAbilityInfo(int characterNo, int lv)
     {
-        // The key check is made against CharacterList, not CharacterAbilityList. A character that
-        // has info but no ability rows therefore throws KeyNotFoundException instead of returning
-        // null.
-        if (CharacterList.ContainsKey(characterNo) && lv > 0 && lv <= CharacterAbilityList[characterNo].Count)
+        // A character with no ability rows returns null too.
+        if (CharacterAbilityList.ContainsKey(characterNo) && lv > 0 && lv <= CharacterAbilityList[characterNo].Count)
             return CharacterAbilityList[characterNo][lv - 1];
 
         return null;

@@ -121,6 +121,7 @@ public class UserDataManager : Immortal<UserDataManager>
         }
         else
         {
+            userData = new UserData();
             // A first run seeds a random offset and subtracts it from value, so the stored halves
             // differ per install while their sum starts at 0.
             int randgold = UnityEngine.Random.Range(100, 10000);
@@ -155,6 +156,7 @@ public class UserDataManager : Immortal<UserDataManager>
         {
             // With no settings saved, this counts as the first login: language from the device,
             // day counter 1.
+            userEtcInfo = new UserEtcInfo();
             SetDefaultLanguage();
             userEtcInfo.lastLoginDay = MonoBehaviourSingleton<TimeManager>.instance.GetCurrentDay();
             userEtcInfo.loginDay = 1;
@@ -575,7 +577,7 @@ public class UserDataManager : Immortal<UserDataManager>
     }
     #region
     /// <summary>
-    /// Only clears the stored strings; the in-memory profile stays until the next Load.
+    /// Only clears the stored strings; the in-memory profile stays until the next Load, which starts a new one.
     /// </summary>
     public void ResetData()
     {

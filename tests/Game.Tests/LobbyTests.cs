@@ -213,6 +213,14 @@ public class LobbyTests
 		{
 			Assert.Equal(0, User.GetNotificationState());
 			Assert.Contains("popups: Popup_GetCharacter", run.Screen);
+
+			// A Load after a reset in the same session starts a new profile, not the old one changed.
+			run.Run(ToLobby);
+			run.Run(GoldCoupon);
+			run.Run("UIManager.OnSetting", "UIPopup_Setting.OnReset");
+			User.Load();
+			Assert.Equal(0, User.GetGold());
+			Assert.Equal(0, User.GetGoldCoupon());
 		}
 	}
 

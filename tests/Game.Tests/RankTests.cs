@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -183,6 +185,55 @@ public class RankTests
 		finally
 		{
 			Scenes.Built = null;
+		}
+	}
+
+	[Fact]
+	public void AnErrorPageAnswersEveryRequestWithItsFailure()
+	{
+		// A server on this machine that answers every request with an error page.
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		HttpListener server = new HttpListener();
+		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		server.Start();
+		Task.Run(() => {
+			while (server.IsListening)
+			{
+				HttpListenerContext context;
+				try { context = server.GetContext(); } catch (HttpListenerException) { return; }
+				context.Response.StatusCode = 500;
+				byte[] page = Encoding.UTF8.GetBytes("Internal Server Error");
+				context.Response.OutputStream.Write(page, 0, page.Length);
+				context.Response.Close();
+			}
+		});
+		Scenes.Built = () => typeof(RankDataManager).GetField("ServerAddress", BindingFlags.Instance | BindingFlags.NonPublic)
+			.SetValue(Rank, "http://127.0.0.1:" + port + "/");
+		try
+		{
+			using (GameRun run = new GameRun())
+			{
+				string userID = GameRun.User.GetFullUserKey();
+				List<string> answers = new List<string>();
+				Rank.RequestCheckUserKey(userID, (result, key) => answers.Add("key " + result + " " + key));
+				Rank.RequestSendScore(userID, 10, result => answers.Add("score " + result));
+				Rank.RequestGetMyRank(userID, result => answers.Add("my rank " + result));
+				Rank.RequestGetRankList(userID, 0, list => answers.Add("page " + (list == null ? "none" : "some")));
+				Rank.RequestChangeNickName(userID, userID, result => answers.Add("rename " + result));
+				Rank.RequestGetPrevSeason(userID, (rank, score) => answers.Add("last season " + rank + " " + score));
+				Rank.RequestGetSeasonInfo(season => answers.Add("season " + season));
+				run.Run("wait 0.5");
+				Assert.Equal(new[] { "key 0 ", "last season 0 0", "my rank 0", "page none", "rename 0", "score 0", "season 0" },
+					answers.OrderBy(a => a).ToArray());
+			}
+		}
+		finally
+		{
+			Scenes.Built = null;
+			server.Close();
 		}
 	}
 }

@@ -56,6 +56,7 @@ namespace UnityEngine.Networking
 		Task task;
 		volatile bool done;
 		volatile bool networkError;
+		volatile bool httpError;
 		volatile string errorText;
 
 		UnityWebRequest(HttpMethod method, string url, WWWForm form)
@@ -78,6 +79,7 @@ namespace UnityEngine.Networking
 		public DownloadHandler downloadHandler { get { return handler; } }
 		public bool isDone { get { return done; } }
 		public bool isNetworkError { get { return networkError; } }
+		public bool isHttpError { get { return httpError; } }
 		public string error { get { return errorText; } }
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
@@ -97,7 +99,8 @@ namespace UnityEngine.Networking
 				using (HttpResponseMessage response = await client.SendAsync(message, cancel.Token))
 				{
 					handler.bytes = await response.Content.ReadAsByteArrayAsync(cancel.Token);
-					if (!response.IsSuccessStatusCode)
+					httpError = !response.IsSuccessStatusCode;
+					if (httpError)
 						errorText = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
 				}
 			}

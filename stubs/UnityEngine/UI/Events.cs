@@ -23,6 +23,11 @@ namespace UnityEngine.Events
 			listeners.Remove(call);
 		}
 
+		public void RemoveAllListeners()
+		{
+			listeners.Clear();
+		}
+
 		// Calls the listeners in the order they were added (a button press does this).
 		public void Invoke()
 		{
