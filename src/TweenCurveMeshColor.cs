@@ -62,6 +62,7 @@ public class TweenCurveMeshColor : TweenCurve
 
     public override void Rollback()
     {
+        if (target == null) return;
         // Before any Play, origin is the default color (all zeros).
         target.material.color = origin;
     }

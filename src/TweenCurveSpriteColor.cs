@@ -62,6 +62,7 @@ public class TweenCurveSpriteColor : TweenCurve
 
     public override void Rollback()
     {
+        if (target == null) return;
         target.color = origin;
     }
 }

@@ -62,6 +62,7 @@ public class TweenCurveUIColor : TweenCurve
 
     public override void Rollback()
     {
+        if (target == null) return;
         target.color = origin;
     }
 }

@@ -65,6 +65,7 @@ public class TweenCurveUITextAlpha : TweenCurve
 
     public override void Rollback()
     {
+        if (target == null) return;
         target.color = origin;
     }
 }

@@ -58,6 +58,8 @@ public class UIGoldGem : MonoBehaviour {
 		Gold.SetActive (true);
 		Get_GoldEffect.SetActive (false);
 		AddGold.SetActive (false);
+		Get_RankPointEffect.SetActive (false);
+		AddRankPoint.SetActive (false);
 	}
 
 	void OnDisable () {

@@ -78,7 +78,7 @@ public class UIGoodsList : MonoBehaviourSingleton<UIGoodsList>
         goodsList.Add(goodsName, goodsObjectList);
     }
     [HideInInspector]
-    public string goodsPath = @"Prefab\UI\Goods\";
+    public string goodsPath = "Prefab/UI/Goods/";
 
     private Dictionary<string, List<GameObject>> goodsList = new Dictionary<string, List<GameObject>>();
 

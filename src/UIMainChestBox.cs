@@ -101,8 +101,8 @@ public class UIMainChestBox : MonoBehaviour
 			}
 		}
 
-		// The guide is shown only when the battle count is exactly 1.
-		if (Immortal<UserDataManager>.instance.GetBattleCount () == 1) {
+		// The guide is shown only when the battle count is exactly 1 and the chest cannot be opened.
+		if (Immortal<UserDataManager>.instance.GetBattleCount () == 1 && openEnable == false) {
 			guide.SetActive (true);
 
 			if (waitNextOpen == true) {

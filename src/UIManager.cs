@@ -89,6 +89,8 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
     List<GameObject> DamageUIBlueList = new List<GameObject>();
     List<GameObject> DamageUIRedList = new List<GameObject>();
     Coroutine hpAlertCo;
+    Coroutine killedMessageCo;
+    Coroutine killMessageCo;
 
     public UIGoldGem GetGoldGem { get { return UI_GoldGem; } }
     public UIUserLv GetLvExp { get { return LvExp; } }
@@ -639,10 +641,10 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         if (currentUISkillIndex == UIKillList.Count)
             return;
 
-        // Entries are taken in order by index, and HideKillInfo steps the index back. Each entry
-        // hides itself after the same fixed delay, so the most recently shown slot is not always
-        // the one freed first.
-        UIPlayerkillInfo killInfo = UIKillList[currentUISkillIndex++];
+        // The first hidden entry is taken; the index counts the shown entries, and HideKillInfo
+        // steps it back when one hides itself.
+        UIPlayerkillInfo killInfo = UIKillList.Find(k => k.gameObject.activeSelf == false);
+        currentUISkillIndex++;
         killInfo.gameObject.SetActive(true);
         killInfo.SetInfo(killUserName, KilledUserName);
     }
@@ -694,9 +696,13 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         
         killUserLv.text = lv.ToString();
 
-        // These hide timers are not stopped by later calls, so an earlier timer can hide a newer
+        // A repeated message restarts its hide timer, so an earlier timer cannot hide a newer
         // message early.
-        StartCoroutine(ShowWait(3.0f, delegate
+        if (killedMessageCo != null)
+        {
+            StopCoroutine(killedMessageCo);
+        }
+        killedMessageCo = StartCoroutine(ShowWait(3.0f, delegate
         {
             killedMessage.gameObject.SetActive(false);
         }));
@@ -708,7 +714,11 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
         killMessage.text = enemyName + " 被 " + myName + "击败";
 
-        StartCoroutine(ShowWait(2.0f, delegate
+        if (killMessageCo != null)
+        {
+            StopCoroutine(killMessageCo);
+        }
+        killMessageCo = StartCoroutine(ShowWait(2.0f, delegate
         {
             killMessage.gameObject.SetActive(false);
         }));

@@ -35,7 +35,12 @@ public class UIMessageProcess : Immortal<UIMessageProcess>
         // receives the current message.
         for (int i = 0; i < listenerList.Count; ++i)
         {
-            listenerList[i](message);
+            OnMessage listener = listenerList[i];
+            listener(message);
+            // A listener removed during its call shifts the rest down one place; the same index is
+            // read again so the next listener is not skipped.
+            if (i >= listenerList.Count || listenerList[i] != listener)
+                --i;
         }
     }
 

@@ -45,10 +45,9 @@ public class UINumericChange : MonoBehaviour
         
         while (true) //with new function for graph Time.deltaTime is not valid.  instead to use Time.deltaTime 0.01666
         {
-            // Lerp is clamped at t = 1, but the loop stops once time passes 0.2, so the count only
-            // covers about the first fifth of the change. The last line then jumps straight to the
-            // final number.
-            int result = (int)Mathf.Lerp(current, number, time);
+            // The count runs over 0.2 s: time / 0.2 goes from 0 to 1, and the last line sets the
+            // final number exactly.
+            int result = (int)Mathf.Lerp(current, number, time / 0.2f);
             textField.text = result.ToString();
             time += 0.016666f;
 

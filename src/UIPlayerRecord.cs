@@ -40,7 +40,7 @@ public class UIPlayerRecord : MonoBehaviour {
         // The icon is hidden first, so a rank above 3 ends with no icon even if an earlier call
         // showed one.
         rankIcon.gameObject.SetActive(false);
-        if (rank <= 3) {
+        if (rank >= 1 && rank <= 3) {
             rankIcon.gameObject.SetActive(true);
             // Rank 1 maps to index 0, so ranks 1, 2 and 3 take the first three sprites.
             rankIcon.sprite = MonoBehaviourSingleton<UIConfig>.instance.playRankIcon[rank - 1];

@@ -142,6 +142,11 @@ public class UIPopupCharacterSelect : UIPopup {
         Immortal<UIMessageProcess>.instance.AddListener(new UIMessageProcess.OnMessage(ProcessMessage));
     }
 
+    private void OnDestroy() {
+        if (Immortal<UIMessageProcess>.CheckInstance())
+            Immortal<UIMessageProcess>.instance.RemoveListener(new UIMessageProcess.OnMessage(ProcessMessage));
+    }
+
     private void Start() {
     }
 
@@ -370,6 +375,7 @@ public class UIPopupCharacterSelect : UIPopup {
 
             buttonBuy.SetActive(false);
             buttonBuyAds.SetActive(false);
+            UnlockInfo.SetActive(false);
             SetCharacterUpgradeInfo(characterNo);
 
             MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_GetCharacter(characterNo, null);
@@ -803,6 +809,9 @@ public class UIPopupCharacterSelect : UIPopup {
     private int SortByEnable(UIScrollItem_Character a, UIScrollItem_Character b) {
         if (a.IsSelectable() == true && b.IsSelectable() == false) {
             return -1;
+        }
+        if (a.IsSelectable() == false && b.IsSelectable() == true) {
+            return 1;
         }
         return 0;
     }

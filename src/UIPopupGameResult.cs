@@ -160,11 +160,12 @@ public class UIPopupGameResult : UIPopup
 
 		SetCharacter(info.myCharacterNo);
 
-		// Sharing stays enabled only when the share service is ready and this match was recorded.
+		// Sharing is shown only when the share service is ready and this match was recorded.
 		// Otherwise the share UI is hidden.
 		if( MegacoolHighscore.instance.IsReady () == true && info.recording == true  )
 		{
 			recordingFlag = true;
+			ShareUI.SetActive(true);
 		}
 		else
 		{

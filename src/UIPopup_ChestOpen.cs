@@ -40,8 +40,8 @@ public class UIPopup_ChestOpen : UIPopup {
     private int pickCount  = 0;
 
     /// <summary>
-    /// True once the ad is taken: picks no longer count against the limit, and the next pick ends
-    /// the popup.
+    /// True from the ad until the next pick, which does not count against the limit and ends the
+    /// popup.
     /// </summary>
     private bool showAdsMode;
 
@@ -55,6 +55,11 @@ public class UIPopup_ChestOpen : UIPopup {
 
         // Registered once here; ProcessMessage ignores messages while this object is inactive.
         Immortal<UIMessageProcess>.instance.AddListener(this.ProcessMessage);
+    }
+
+    private void OnDestroy() {
+        if (Immortal<UIMessageProcess>.CheckInstance())
+            Immortal<UIMessageProcess>.instance.RemoveListener(this.ProcessMessage);
     }
 
     public void Open(FindChestList reward) {
@@ -108,6 +113,7 @@ public class UIPopup_ChestOpen : UIPopup {
     public void SelectItem(int index) {
 
         if (showAdsMode) {
+            showAdsMode = false;
             itemList[index].Select();
             StartCoroutine(ShowWait(1.5f, () => {
                 OnClose();

@@ -366,8 +366,15 @@ public class UIPopup_Setting : UIPopup
                             {
                                 MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_Notice(UIPopupOKStype.OKOnly, 447, delegate (int confirm) 
                                 {
-                                    Immortal<UserDataManager>.instance.SetUserInfoSaveData(loadResult);
-                                    MonoBehaviourSingleton<GameManager>.instance.ReLoadGame();
+                                    try
+                                    {
+                                        Immortal<UserDataManager>.instance.SetUserInfoSaveData(loadResult);
+                                        MonoBehaviourSingleton<GameManager>.instance.ReLoadGame();
+                                    }
+                                    catch (System.Exception)
+                                    {
+                                        MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_Notice(UIPopupOKStype.OKOnly, 453, null);
+                                    }
                                 });                        
                             }
                             catch (System.Exception)

@@ -29,6 +29,12 @@ public class UIPopup_ShopCard : UIPopup
         Immortal<UIMessageProcess>.instance.AddListener(ProcessMessage);
     }
 
+    void OnDestroy()
+    {
+        if (Immortal<UIMessageProcess>.CheckInstance())
+            Immortal<UIMessageProcess>.instance.RemoveListener(ProcessMessage);
+    }
+
     void Start()
     {
     }

@@ -204,8 +204,11 @@ public class UIScrollItem_CardShopItem : MonoBehaviour {
 
 		// Marking the product taken happens for every item type, not only characters.
 		Immortal<UserDataManager>.instance.SetShopCardState(info.ProductNo, 1);
+		buttonBuy.SetActive (false);
+		buttonEnableAds.SetActive (false);
 
-		// The refresh waits 0.5 s so the button swap comes after the grant feedback.
+		// The buy buttons hide at once; the refresh that shows the disabled one waits 0.5 s so it
+		// comes after the grant feedback.
 		StartCoroutine (ShowWait (0.5f, (System.Action)(() => {
 			RefreshItem();
 		})));

@@ -171,6 +171,7 @@ public class UIPopupManager : MonoBehaviour
 
 		popup.SetActive (true);
 
+		currentPopup.Remove (popup);
 		currentPopup.Add (popup);
 
 		// Moving the background, then the popup, to the end of the sibling list draws the popup on

@@ -382,6 +382,56 @@ public class LobbyTests
 	}
 
 	[Fact]
+	public void ChestAdPickTakesOneMoreRewardOnly()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Run(ToLobby);
+			WinGems(5);
+			run.Run("UIMainChestBox.OnOpenBox", "UIItem_ChestReward[0].OnSelect");
+			AndroidJavaClass.Answers["com.dradatia.pribenia.vivo.a.b"] = 1;
+			try
+			{
+				run.Run("UIPopup_ChestOpen.OnShowAds");
+			}
+			finally
+			{
+				AndroidJavaClass.Answers.Remove("com.dradatia.pribenia.vivo.a.b");
+			}
+			// A second slot tapped within the closing delay gives nothing.
+			run.Run("UIItem_ChestReward[1].OnSelect");
+			int taken = User.GetGold() + Cards();
+			run.Run("UIItem_ChestReward[2].OnSelect", "wait 2");
+			Assert.Equal(taken, User.GetGold() + Cards());
+			Assert.Equal("popups: (none)", Popups(run));
+		}
+	}
+
+	[Fact]
+	public void CardShopHidesTheBuyButtonOfABoughtCardAtOnce()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Run(ToLobby);
+			run.Run(GoldCoupon);
+			run.Run("UIManager.OnCardShop", "UIScrollItem_CardShopItem[1].OnBuyCard");
+			Assert.Single(run.Screen.Split('\n'), l => l.EndsWith("buttonBuy/buyPrice: 100"));
+		}
+	}
+
+	[Fact]
+	public void APopupOpenedAgainClosesWithOneTap()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Run(ToLobby);
+			// The gold bar stays up over the gold shop, and its tap opens the shop again.
+			run.Run("UIGoldGem.OnOpenGoldPopup", "UIGoldGem.OnOpenGoldPopup", "UIPopup_Shop.OnClosePopup");
+			Assert.Equal("popups: (none)", Popups(run));
+		}
+	}
+
+	[Fact]
 	public void NotificationsOffScheduleNothing()
 	{
 		using (GameRun run = new GameRun())
