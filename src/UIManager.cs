@@ -179,9 +179,16 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         // Moves the UI root off to the side, away from the world origin. OnDisable does the same.
         transform.position = new Vector3(1000, 0, 0);
 
-        // Subscribes for the life of the object; no matching RemoveListener call is made.
+        // Subscribes for the life of the object; OnDestroy removes the listener.
         Immortal<UIMessageProcess>.instance.AddListener(new UIMessageProcess.OnMessage(ProcessMessage));
         Debug.Log("====>UIManager.Awake");
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (Immortal<UIMessageProcess>.CheckInstance())
+            Immortal<UIMessageProcess>.instance.RemoveListener(new UIMessageProcess.OnMessage(ProcessMessage));
     }
 
     // Start is called before the first frame update
