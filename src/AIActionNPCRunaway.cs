@@ -75,6 +75,7 @@ public class AIActionNPCRunaway : AIActionBase
             // The marker sits 3 units ahead along the flee direction, matching the wall probe
             // distance.
             moveTargetEmpty.transform.position = character.transform.position + moveDir * 3f;
+            character.OnMoveTarget(moveTargetEmpty.transform.position);
 
             return true;
         }

@@ -114,9 +114,7 @@ public class AIActionPlayerAttack : AIActionBase
                     // 계산한 방향에서 5만큼 이동하도록 함
                     Vector3 nextPos = CommonFunc.GetVectorFromDegree(CommonFunc.GetDegree(distVec) + moveAngle);
                     nextPos = nextPos.normalized * 5f;
-                    // nextPos is a 5-unit offset, not a world position, because the character
-                    // position is not added.
-                    character.OnMoveTarget(nextPos);
+                    character.OnMoveTarget(character.transform.position + nextPos);
                 }
 
                 // 공격은 플레이어 가슴 근처를 향해서 함
@@ -128,8 +126,7 @@ public class AIActionPlayerAttack : AIActionBase
             }
             else
             {
-                // Passes the relative offset rather than a world position, unlike the NPC actions.
-                character.OnMoveTarget(distVec);
+                character.OnMoveTarget(character.transform.position + distVec);
             }
         }
     }

@@ -54,7 +54,7 @@ public class AIActionPlayerAttackMove : AIActionBase
             Vector3 distVec = moveTarget.transform.position - character.transform.position;
 
             // 이동 대상 쪽으로 이동 시도
-            character.OnMoveTarget(distVec);
+            character.OnMoveTarget(character.transform.position + distVec);
         }
 
         return true;

@@ -150,8 +150,7 @@ public class AIActionPlayerMove : AIActionBase
                     // 계산한 방향에서 5만큼 이동하도록 함
                     moveDir = CommonFunc.GetVectorFromDegree(CommonFunc.GetDegree(distVec) + moveAngle);
                     moveDir = moveDir.normalized * 5f;
-                    // moveDir is a 5-unit offset, not a world position.
-                    character.OnMoveTarget(moveDir);
+                    character.OnMoveTarget(character.transform.position + moveDir);
                 }
             }
         }

@@ -542,11 +542,11 @@ public class AICharacterPlayer : AICharacter
 	}
 
 	/// <summary>
-	/// Returns 1 when a is nearer, so the sort puts the farthest rival first. It never returns 0.
+	/// Returns 1 when a is farther, so the sort puts the nearest rival first. It never returns 0.
 	/// </summary>
 	private int CompareDistance(EnemyCollectInfo a, EnemyCollectInfo b)
 	{
-		if (a.distance < b.distance)
+		if (a.distance > b.distance)
 		{
 			return 1;
 		}
@@ -671,16 +671,14 @@ public class AICharacterPlayer : AICharacter
 				if (enemyListSurroundingArea[i].targetState == AITargetStateType.Attack)
 				{
 					targetInfo.attackTarget = GetAttackTarget();
-					// Gem distance and moveTarget come from entry 0, while targetState comes from
-					// entry i.
-					gem = FindGem(enemyListSurroundingArea[0].distance);
+					gem = FindGem(enemyListSurroundingArea[i].distance);
 					if (gem != null)
 					{
 						targetInfo.moveTarget = gem;
 					}
 					else
 					{
-						targetInfo.moveTarget = enemyListSurroundingArea[0].target.gameObject;
+						targetInfo.moveTarget = enemyListSurroundingArea[i].target.gameObject;
 					}
 					targetInfo.targetState = enemyListSurroundingArea[i].targetState;
 					return targetInfo;
@@ -691,14 +689,14 @@ public class AICharacterPlayer : AICharacter
 				if (enemyListSurroundingArea[i].targetState == AITargetStateType.Warning)
 				{
 					targetInfo.attackTarget = GetAttackTarget();
-					gem = FindGem(enemyListSurroundingArea[0].distance);
+					gem = FindGem(enemyListSurroundingArea[i].distance);
 					if (gem != null)
 					{
 						targetInfo.moveTarget = gem;
 					}
 					else
 					{
-						targetInfo.moveTarget = enemyListSurroundingArea[0].target.gameObject;
+						targetInfo.moveTarget = enemyListSurroundingArea[i].target.gameObject;
 					}
 					targetInfo.targetState = enemyListSurroundingArea[i].targetState;
 					return targetInfo;

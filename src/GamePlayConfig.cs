@@ -41,9 +41,9 @@ public class GamePlayConfig : MonoBehaviourSingleton<GamePlayConfig> {
     public CharacterGemScaleInfo GetCharacterScale(float gemAmount)
     {
         if (gemAmount > characterScaleGemMax) gemAmount = characterScaleGemMax;
+        if (gemAmount < characterScaleGemMin) gemAmount = characterScaleGemMin;
         // Linear interpolation from 1 at characterScaleGemMin to characterScaleByGemMax at
-        // characterScaleGemMax. Example: min 0, max 100, scaleMax 2, 50 gems gives 1.5. Gems below
-        // the minimum are not clamped, so scale drops under 1 and damage/hp go negative.
+        // characterScaleGemMax. Example: min 0, max 100, scaleMax 2, 50 gems gives 1.5.
         gemScaleInfo.scale = 1 + (characterScaleByGemMax-1) * ((gemAmount - characterScaleGemMin) / (characterScaleGemMax - characterScaleGemMin));
         gemScaleInfo.damage = characterDamageByGemMax * ((gemAmount - characterScaleGemMin) / (characterScaleGemMax - characterScaleGemMin));
         gemScaleInfo.hp = characterHPByGemMax * ((gemAmount - characterScaleGemMin) / (characterScaleGemMax - characterScaleGemMin));

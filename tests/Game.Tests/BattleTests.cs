@@ -19,7 +19,7 @@ public class BattleTests
 	// From the lobby (first-run popups closed) through the character popup to the start of play.
 	static void StartMatch(GameRun run)
 	{
-		UnityEngine.Random.InitState(7);
+		UnityEngine.Random.InitState(5);
 		run.Run("UIPopup_GetCharacter.OnClose", "wait 1", "UIPopup_LevelUpCharacter.OnClose", "wait 1",
 			"UIManager.OnGameStart", "UIPopupCharacterSelect.OnSelect", "wait 8");
 		Assert.Equal(GamePlayState.play, Play.GetCurrentState);
@@ -47,6 +47,29 @@ public class BattleTests
 		weapon.Throw(rival.GetPlayerIndex, Vector3.forward, damage);
 		for (int i = 0; i < 20 && weapon.gameObject.activeSelf; i++)
 			EngineHost.Frame();
+	}
+
+	// Takes the character's own AI away, stops it and puts it at the given spot.
+	static void Place(PlayCharacter character, Vector3 position)
+	{
+		foreach (AICharacter ai in character.GetComponentsInChildren<AICharacter>())
+			Object.DestroyImmediate(ai.gameObject);
+		character.OnStand();
+		character.transform.position = position;
+	}
+
+	// How closely the way the character goes in 0.2 s, while the action updates each frame, follows the direction
+	// (1: straight along it); NaN when it hardly moves.
+	static float Going(PlayCharacter character, AIActionBase action, Vector3 direction)
+	{
+		Vector3 from = character.transform.position;
+		for (int i = 0; i < 12; i++)
+		{
+			action.Update();
+			EngineHost.Frame();
+		}
+		Vector3 way = character.transform.position - from;
+		return way.magnitude < 0.3f ? float.NaN : Vector3.Dot(way.normalized, direction.normalized);
 	}
 
 	[Fact]
@@ -215,6 +238,82 @@ public class BattleTests
 			run.Run("UIPopup_GemRestore.OnOK", "wait 8");
 			Assert.Equal(1, GameRun.User.GetGem());
 			Assert.Contains("Pop_GameResult/gemAmount: 1/5", run.Screen);
+		}
+	}
+
+	[Fact]
+	public void AIMovesHeadForPointsAroundTheCharacterWhereverItStands()
+	{
+		using (GameRun run = new GameRun())
+		{
+			StartMatch(run);
+			PlayCharacter me = Play.GetMyCharacter, rival = Rival;
+			PlayCharacter npc = Play.GetCharacterListLive.First(c => c.GetTeamSide == PlayerID.npc);
+			Vector3 spot = new Vector3(500f, 0f, 500f), far = new Vector3(10f, 0f, 0f), near = new Vector3(-3f, 0f, -3f);
+
+			// 10 units off, the attack and the move while attacking walk straight at the target (the player).
+			Place(npc, spot + new Vector3(0f, 0f, 50f));
+			Place(me, spot + far);
+			AIActionBase attack = new AIActionPlayerAttack(rival), attackMove = new AIActionPlayerAttackMove(rival);
+			Place(rival, spot);
+			attack.SetTarget(null, me);
+			attack.Run();
+			Assert.True(Going(rival, attack, far) > 0.99f);
+			Place(rival, spot);
+			attackMove.SetTarget(me.gameObject, me);
+			attackMove.Run();
+			Assert.True(Going(rival, attackMove, far) > 0.99f);
+
+			// 4.2 units off (towards the world's origin), the attack and the move runner step at least 45 degrees aside.
+			Place(me, spot + near);
+			Place(rival, spot);
+			attack.Run();
+			Assert.True(Going(rival, attack, near) < 0.72f);
+			AIActionBase move = new AIActionPlayerMove(rival);
+			Place(rival, spot);
+			move.SetTarget(me.gameObject, me);
+			move.Run();
+			for (int i = 0; i < 120 && rival.transform.position == spot; i++)
+			{
+				move.Update();
+				EngineHost.Frame();
+			}
+			Assert.True(Going(rival, move, near) < 0.72f);
+
+			// An NPC runs away from the player.
+			AIActionBase runaway = new AIActionNPCRunaway(npc);
+			Place(npc, spot);
+			runaway.SetTarget(me.gameObject, null);
+			Assert.True(runaway.Run());
+			Assert.True(Going(npc, runaway, -near) > 0.99f);
+		}
+	}
+
+	[Fact]
+	public void ARivalWeighingRivalsAroundItGoesForTheOneItJudgedWeaker()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// Around the first rival, only the player, 15 units off and made far stronger, and a second rival, 25 units
+			// off and nearly dead.
+			StartMatch(run);
+			PlayCharacter[] rivals = Play.GetCharacterListLive.Where(c => c.GetTeamSide == PlayerID.red).ToArray();
+			PlayCharacter strong = Play.GetMyCharacter, weak = rivals[1];
+			foreach (PlayCharacter character in Play.GetCharacterListLive)
+				character.transform.position = new Vector3(-500f, 0f, -500f);
+			rivals[0].transform.position = new Vector3(500f, 0f, 500f);
+			strong.transform.position = new Vector3(515f, 0f, 500f);
+			weak.transform.position = new Vector3(525f, 0f, 500f);
+			FieldInfo hp = typeof(PlayCharacter).GetField("currentHP", BindingFlags.Instance | BindingFlags.NonPublic);
+			hp.SetValue(strong, 1000f);
+			hp.SetValue(weak, 5f);
+
+			AICharacterPlayer ai = rivals[0].GetComponentsInChildren<AICharacterPlayer>()[0];
+			typeof(AICharacterPlayer).GetMethod("CollectEnemyInfo", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ai, null);
+			AICharacterPlayer.SelectTargetInfo target = (AICharacterPlayer.SelectTargetInfo)typeof(AICharacterPlayer)
+				.GetMethod("GetFindTarget", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ai, null);
+			Assert.Same(weak.gameObject, target.moveTarget);
+			Assert.Equal(AITargetStateType.Attack, target.targetState);
 		}
 	}
 }
