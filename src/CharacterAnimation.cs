@@ -24,10 +24,16 @@ public class CharacterAnimation : MonoBehaviour
     void Awake()
     {
         Animation anim = gameObject.GetComponent<Animation>();
-        // Removing clips while enumerating states edits the collection being looped over.
+        // The clips are gathered first, as removing them while enumerating the states would skip
+        // some.
+        List<AnimationClip> clips = new List<AnimationClip>();
         foreach (AnimationState state in anim)
         {
-            anim.RemoveClip(state.clip);
+            clips.Add(state.clip);
+        }
+        foreach (AnimationClip clip in clips)
+        {
+            anim.RemoveClip(clip);
         }
 
         // Clears the default clip so nothing plays automatically with a removed clip.

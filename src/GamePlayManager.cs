@@ -70,6 +70,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 	public void GameInit(GamePlayInfo info){
 		gameInfo = info;
 		currentState = GamePlayState.ready;
+		gameStart = false;
 
 		if (gameInfo.gameMode == GameMode.menu){
 			// Respawn is set in menu mode only and is never read; Die acts in Collectors mode.

@@ -558,6 +558,7 @@ public class PlayCharacter : MonoBehaviour
 		{
 			if (CharacterIns.GetComponent<PlayCharacterAttribute>().WeaponBoundaryGuide != null)
 			{
+				if (WeaponBoundaryGuide != null) Destroy(WeaponBoundaryGuide);
 				WeaponBoundaryGuide = (GameObject)Instantiate(CharacterIns.GetComponent<PlayCharacterAttribute>().WeaponBoundaryGuide);
 				WeaponBoundaryGuide.transform.localPosition = new Vector3(0, 0.1f, 0);
 				WeaponBoundaryGuide.SetActive(false);
@@ -1020,7 +1021,7 @@ public class PlayCharacter : MonoBehaviour
 					// still used for movement.
 					if (currentState != CharacterState.none) break;
 					// 移動方向を向かせる
-					frontRotate.y = CommonFunc.GetDegree(moveDir);
+					frontRotate.y = CommonFunc.GetDegree(dir);
 					transform.eulerAngles = frontRotate;
 					break;
 				}

@@ -120,7 +120,7 @@ public class PlayController : MonoBehaviourSingleton<PlayController>, IPointerDo
                 MonoBehaviourSingleton<UIManager>.instance.SetJoystickGuideEnable(false);
             } else {
                 m_inpul_left.SetActive(true);
-                m_inpul_Right.SetActive(true);
+                m_inpul_Right.SetActive(controlMode != ControlMode.touch);
                 MonoBehaviourSingleton<UIManager>.instance.SetJoystickGuideEnable(true);
 
                 // 조이스틱 가이드

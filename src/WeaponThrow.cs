@@ -124,10 +124,10 @@ public class WeaponThrow : MonoBehaviour {
 			diff.y = 0;
 			float distance = diff.magnitude;
 			// A target straight above or below the weapon gives a distance of 0, so time is 0 and
-			// the vertical speed divides by zero.
+			// the weapon drops straight down.
 			float time = distance / speed;
 			Vector3 forward = diff.normalized * speed;
-			forward.y = heightPos / time + 0.5f * dropSpeed * time;
+			forward.y = time > 0f ? heightPos / time + 0.5f * dropSpeed * time : 0f;
 			currentSpeed = forward;
 			// The child stays hidden while the weapon is in flight and appears on landing in
 			// Update.
