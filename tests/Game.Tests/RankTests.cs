@@ -47,6 +47,18 @@ public class RankTests
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
 	}
 
+	// Points the game's rank requests, from the next start on, at a port on this machine that nothing listens on.
+	static int PointAtFreePort()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		Scenes.Built = () => typeof(RankDataManager).GetField("ServerAddress", BindingFlags.Instance | BindingFlags.NonPublic)
+			.SetValue(Rank, "http://127.0.0.1:" + port + "/");
+		return port;
+	}
+
 	[Fact]
 	public void FirstStartGetsAKeyWithTheCountryAndANicknameFromTheServer()
 	{
@@ -159,13 +171,7 @@ public class RankTests
 	[Fact]
 	public void WithTheServerStoppedTheGameStartsAndTheLeaderboardShowsItsError()
 	{
-		// A port on this machine that nothing listens on.
-		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		Scenes.Built = () => typeof(RankDataManager).GetField("ServerAddress", BindingFlags.Instance | BindingFlags.NonPublic)
-			.SetValue(Rank, "http://127.0.0.1:" + port + "/");
+		PointAtFreePort();
 		try
 		{
 			using (GameRun run = new GameRun())
@@ -192,10 +198,7 @@ public class RankTests
 	public void AnErrorPageAnswersEveryRequestWithItsFailure()
 	{
 		// A server on this machine that answers every request with an error page.
-		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
+		int port = PointAtFreePort();
 		HttpListener server = new HttpListener();
 		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		server.Start();
@@ -210,8 +213,6 @@ public class RankTests
 				context.Response.Close();
 			}
 		});
-		Scenes.Built = () => typeof(RankDataManager).GetField("ServerAddress", BindingFlags.Instance | BindingFlags.NonPublic)
-			.SetValue(Rank, "http://127.0.0.1:" + port + "/");
 		try
 		{
 			using (GameRun run = new GameRun())
