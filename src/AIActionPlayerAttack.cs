@@ -118,7 +118,7 @@ public class AIActionPlayerAttack : AIActionBase
                 }
 
                 // 공격은 플레이어 가슴 근처를 향해서 함
-                Vector3 attackDistVec = attackTarget.GetComponent<PlayCharacter>().GetMoveDir(0.5f) - character.transform.position;
+                Vector3 attackDistVec = attackTarget.GetComponent<PlayCharacter>().GetMoveDestination(0.5f) - character.transform.position;
                 character.OnAttack(attackDistVec);
                 // Once set, this branch is skipped until Run or Stop clears the flag, so each run
                 // makes only one decision.

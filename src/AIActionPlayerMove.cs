@@ -157,7 +157,7 @@ public class AIActionPlayerMove : AIActionBase
 
         // Reached on every Idle frame with a target, so an attack is attempted whenever the
         // character is Idle, not only after a strafe decision.
-        Vector3 attackDir = attackTarget.GetComponent<PlayCharacter>().GetMoveDir(0.5f) - character.transform.position;
+        Vector3 attackDir = attackTarget.GetComponent<PlayCharacter>().GetMoveDestination(0.5f) - character.transform.position;
         character.OnAttack(attackDir);
         attackStart = true;
     }

@@ -81,7 +81,7 @@ public class AIActionPlayerRunaway : AIActionBase
             if (attackTarget != null)
             {
                 // 공격은 계속 시도
-                Vector3 attackDir = attackTarget.GetComponent<PlayCharacter>().GetMoveDir(0.5f) - character.transform.position;
+                Vector3 attackDir = attackTarget.GetComponent<PlayCharacter>().GetMoveDestination(0.5f) - character.transform.position;
                 character.OnAttack(attackDir);
             }
 

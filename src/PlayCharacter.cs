@@ -139,7 +139,7 @@ public class PlayCharacter : MonoBehaviour
 	/// NavMeshAgent
 	/// </summary>
 	private NavMeshAgent agent;
-	private NavMeshPath findPah;
+	private NavMeshPath findPath;
 	private List<Vector3> moveTargetList = new List<Vector3>();
 
 	/// <summary>
@@ -479,7 +479,7 @@ public class PlayCharacter : MonoBehaviour
 					// UpdateMove, and rotation is set by hand.
 					agent.updatePosition = false;
 
-					findPah = new NavMeshPath();
+					findPath = new NavMeshPath();
 				}
 
 				// 目的地用ターゲットオブジェクト作成
@@ -498,9 +498,9 @@ public class PlayCharacter : MonoBehaviour
 		EffectHeal.gameObject.SetActive(false);
 	}
 
-	public void CreateCharacter(CharacterInfo selectCharacterNo, bool init)
+	public void CreateCharacter(CharacterInfo selectCharacterInfo, bool init)
 	{
-		currentCharacterNo = selectCharacterNo.characterNo;
+		currentCharacterNo = selectCharacterInfo.characterNo;
 
 		if (CharacterIns != null) Destroy(CharacterIns);
 
@@ -559,7 +559,7 @@ public class PlayCharacter : MonoBehaviour
 			if (CharacterIns.GetComponent<PlayCharacterAttribute>().WeaponBoundaryGuide != null)
 			{
 				if (WeaponBoundaryGuide != null) Destroy(WeaponBoundaryGuide);
-				WeaponBoundaryGuide = (GameObject)Instantiate(CharacterIns.GetComponent<PlayCharacterAttribute>().WeaponBoundaryGuide);
+				WeaponBoundaryGuide = Instantiate(CharacterIns.GetComponent<PlayCharacterAttribute>().WeaponBoundaryGuide);
 				WeaponBoundaryGuide.transform.localPosition = new Vector3(0, 0.1f, 0);
 				WeaponBoundaryGuide.SetActive(false);
 			}
@@ -575,7 +575,7 @@ public class PlayCharacter : MonoBehaviour
 		var charaInfo = Singleton<TableManager>.instance.GetCharacterInfo(currentCharacterNo);
 		if (charaInfo != null)
 		{
-			var info = Singleton<TableManager>.instance.GetCharacterAbilityInfo(selectCharacterNo.characterNo, selectCharacterNo.lv);
+			var info = Singleton<TableManager>.instance.GetCharacterAbilityInfo(selectCharacterInfo.characterNo, selectCharacterInfo.lv);
 
 			if (info != null)
 			{
@@ -992,9 +992,9 @@ public class PlayCharacter : MonoBehaviour
 				moveTargetList.Clear();
 				agent.destination = moveTarget.transform.position;
 				// 目的地までの経路を取得
-				if (agent.CalculatePath(moveTarget.transform.position, findPah))
+				if (agent.CalculatePath(moveTarget.transform.position, findPath))
 				{
-					moveTargetList.AddRange(findPah.corners);
+					moveTargetList.AddRange(findPath.corners);
 				}
 			}
 		}
@@ -1007,16 +1007,16 @@ public class PlayCharacter : MonoBehaviour
 			// 到達地点を見つける
 			for (int i = 0; i < moveTargetList.Count - 1; i++)
 			{
-				var tmp = moveTargetList[i] - transform.position;
+				var toCorner = moveTargetList[i] - transform.position;
 				// Corners within 0.3 units count as reached, matching the agent stopping distance.
-				if (tmp.magnitude < 0.3f)
+				if (toCorner.magnitude < 0.3f)
 				{
 					moveTargetList.RemoveAt(i);
 					i--;
 				}
 				else
 				{
-					dir = tmp.normalized;
+					dir = toCorner.normalized;
 					// During an attack the facing is left to the attack, but the path direction is
 					// still used for movement.
 					if (currentState != CharacterState.none) break;
@@ -1050,7 +1050,7 @@ public class PlayCharacter : MonoBehaviour
 	/// 攻撃対象への方向を向く
 	/// </summary>
 	/// <param name="target"></param>
-	public void RoateToAttackTarget(Vector3 target)
+	public void RotateToAttackTarget(Vector3 target)
 	{
 		var dir = target - transform.position;
 		// 向きをターゲット方向へ
@@ -1073,7 +1073,7 @@ public class PlayCharacter : MonoBehaviour
 	/// </summary>
 	/// <param name="time"></param>
 	/// <returns></returns>
-	public Vector3 GetMoveDir(float time)
+	public Vector3 GetMoveDestination(float time)
 	{
 		// 急に止まる
 		if (Random.Range(0, 10) < 3) return transform.position;
@@ -1374,7 +1374,7 @@ public class PlayCharacter : MonoBehaviour
 		switch (moveType)
 		{
 			case CharacterMoveType.characterController:
-				RoateToAttackTarget(target);
+				RotateToAttackTarget(target);
 				currentState = CharacterState.attack;
 				CharacterIns.GetComponent<CharacterAnimation>().Play((int)CharacterAnimation.Anim.Attack1);
 				break;
@@ -1392,7 +1392,7 @@ public class PlayCharacter : MonoBehaviour
 				// The rigidbody attack lasts 0.5 s, after which UpdatePlay ends it and, for the
 				// player, retries if attack is still held.
 				moveTimeElapsed = 0.5f;
-				RoateToAttackTarget(target);
+				RotateToAttackTarget(target);
 				// 攻撃方向へ
 				rigidbody.velocity = Vector3.zero;
 				rigidbody.AddForce((target - transform.position).normalized * currentForce);
@@ -1762,9 +1762,9 @@ public class PlayCharacter : MonoBehaviour
 	/// <summary>
 	/// 落下武器に当たった
 	/// </summary>
-	public int OnHitWeapon(int enmeyPlayIndex, float damage)
+	public int OnHitWeapon(int enemyIndex, float damage)
 	{
-		var dmgResult = Attacked(enmeyPlayIndex, damage);
+		var dmgResult = Attacked(enemyIndex, damage);
 		// HIT演出(ダメージ数値表示色、その他演出)
 		if (dmgResult > 0)
 		{
