@@ -286,17 +286,17 @@ public class AICharacterPlayer : AICharacter
 			if (MonoBehaviourSingleton<GamePlayManager>.instance.IsGameEndAlmost == true)
 			{
 				//ゲーム終了間近の処理
-				GameObject recovery = MonoBehaviourSingleton<GamePlayManager>.instance.GetNearestGem(myCharacter.transform.position, 100000);
-				if (recovery != null)
+				GameObject nearestGem = MonoBehaviourSingleton<GamePlayManager>.instance.GetNearestGem(myCharacter.transform.position, 100000);
+				if (nearestGem != null)
 				{
-					targetJudge.moveTarget = recovery;
+					targetJudge.moveTarget = nearestGem;
 				}
 				else
 				{
-					PlayCharacter max = MonoBehaviourSingleton<GamePlayManager>.instance.GetMaxGemCharacter(myCharacter);
-					if (max != null)
+					PlayCharacter maxGemCharacter = MonoBehaviourSingleton<GamePlayManager>.instance.GetMaxGemCharacter(myCharacter);
+					if (maxGemCharacter != null)
 					{
-						targetJudge.moveTarget = max.gameObject;
+						targetJudge.moveTarget = maxGemCharacter.gameObject;
 					}
 				}
 			}

@@ -92,8 +92,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 		if (MonoBehaviourSingleton<GameManager>.instance.Development){
 			int playerIndex = 1;
 			for (int i = 0; i < CharacterRed.transform.childCount; i++){
-				Transform test = CharacterRed.transform.GetChild(i);
-				GameObject child = test.gameObject;
+				GameObject child = CharacterRed.transform.GetChild(i).gameObject;
 				if (child.activeSelf){
 					child.gameObject.SetActive(false);
 
@@ -113,11 +112,11 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 				Destroy (CharacterRed.transform.GetChild (i).gameObject);
 			}
 			for (int i = 0; i < gameInfo.characterListEnemy.Count; i++) {
-				GameObject test = new GameObject (){ transform = { parent = CharacterRed.transform} };
-				PlayCharacter character = test.AddComponent<PlayCharacter> ();
+				GameObject rivalObject = new GameObject (){ transform = { parent = CharacterRed.transform} };
+				PlayCharacter character = rivalObject.AddComponent<PlayCharacter> ();
 				character.SetCharacterInfo (gameInfo.characterListEnemy [i]);
 				character.CreateCharacter (gameInfo.characterListEnemy [i].characterList [0],true);
-				test.SetActive (false);
+				rivalObject.SetActive (false);
 
 				characterListRed.Add (character);
 				characterListLive.Add (character);
@@ -177,7 +176,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 			if (userCharacterInfo != null) {
 				characterInfo.lv = userCharacterInfo.lv;
 			}
-			CharacterMy.gameObject.transform.position = MonoBehaviourSingleton<StageList>.instance.GetCurrentStage().GetPlayerSpawnPostion();
+			CharacterMy.gameObject.transform.position = MonoBehaviourSingleton<StageList>.instance.GetCurrentStage().GetPlayerSpawnPosition();
 			CharacterMy.CreateCharacter(characterInfo,false);
 			CharacterMy.Reset();
 			CharacterMy.Ready();
@@ -313,13 +312,13 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 			// UI updates and threshold checks run only when the whole-second value changes.
 			// gameEndReady and gameEndAlmost latch true and are only reset in GameInit.
 			if ((int)remainTime != time) {
-				int bandRemainTime = (int)(remainTime);
+				int shownRemainTime = (int)(remainTime);
 				// The displayed value is clamped so it never shows more than the stage's play
 				// time.
-				if (bandRemainTime > playTime) {
-					bandRemainTime = playTime;
+				if (shownRemainTime > playTime) {
+					shownRemainTime = playTime;
 				}
-				MonoBehaviourSingleton<UIManager>.instance.SetGameTime (bandRemainTime);
+				MonoBehaviourSingleton<UIManager>.instance.SetGameTime (shownRemainTime);
 
 				if ((int)remainTime < 30) {
 					gameEndReady = true;
@@ -351,7 +350,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 			MonoBehaviourSingleton<MegacoolHighscore>.instance.StopRecording();
 		}
 
-        // The alarm is cleared after 1s without blocking, so GamdEnd runs right away.
+        // The alarm is cleared after 1s without blocking, so GameEnd runs right away.
         StartCoroutine(ShowWait(1.0f, () =>
         {
             MonoBehaviourSingleton<UIManager>.instance.SetAlarm("");
@@ -360,7 +359,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 
 		MonoBehaviourSingleton<UIManager>.instance.ShowGameTime (false);
 		MonoBehaviourSingleton<PlayController>.instance.SetEnable(false);
-		GamdEnd();
+		GameEnd();
 	}
 
 	public void RemoveGameTime(){
@@ -445,7 +444,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
     /// This is guarded against running twice. It is reached from the countdown and can also be
     /// called from outside.
     /// </summary>
-    public void GamdEnd(){
+    public void GameEnd(){
 		if (currentState == GamePlayState.gameend){
 			return;
 		}
@@ -480,7 +479,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 		gameResultInfo.characterRankKill = new GameResultCharacterInfo[characterListRed.Count + 1];
 
 
-		int MyRank = 0;
+		int myRank = 0;
 		int myKillRank = 0;
 		int myGold = 0;
 		int myExp = 0;
@@ -516,7 +515,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 
 				// rank was already incremented for this entry, so rank - 1 is this character's own
 				// position.
-				MyRank = rank - 1;
+				myRank = rank - 1;
 				gemBonus  = myRealGem - characterListPlayer[i].GetCurrentGemItemCount;
 			}
 		}
@@ -592,14 +591,14 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 
 		// Only first place in the gem ranking counts as a victory. The kill ranking has no effect
 		// on it.
-		if(MyRank == 1){
+		if(myRank == 1){
 			MonoBehaviourSingleton<GameManager>.instance.SetVictory ();
 		}
 
 
 		SendRankingScore (myRankPoint);
 
-        MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("GameResultRankGem_" + MonoBehaviourSingleton<StageList>.instance.GetCurrentStage().stageName + "_" + MyRank);
+        MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("GameResultRankGem_" + MonoBehaviourSingleton<StageList>.instance.GetCurrentStage().stageName + "_" + myRank);
         MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("GameResultRankKill_" + MonoBehaviourSingleton<StageList>.instance.GetCurrentStage().stageName + "_" + myKillRank);
 	}
 
@@ -702,7 +701,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 	void AddCharacterUseInfo(int characterNo) {
 		CharacterPlayUseInfo characterPlayUseInfo = new CharacterPlayUseInfo();
 		characterPlayUseInfo.characterNo = characterNo;
-		// The character is locked for 30s from its death. UpdateCharacterUseInfo(int) lets the
+		// The character is locked for 30s from its death. GetCharacterUseInfo(int) lets the
 		// select screen look up that lock.
 		characterPlayUseInfo.lastUseTime = MonoBehaviourSingleton<TimeManager>.instance.GetCurrentTime() + 30;
 		characterUseTimeInfo.Add(characterPlayUseInfo);
@@ -719,7 +718,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 		}
 	}
 
-	public CharacterPlayUseInfo UpdateCharacterUseInfo(int characterNo) {
+	public CharacterPlayUseInfo GetCharacterUseInfo(int characterNo) {
 		for (int i = 0; i < characterUseTimeInfo.Count; i++) {
 			if (characterUseTimeInfo [i].characterNo == characterNo) {
 				return characterUseTimeInfo [i];
@@ -744,14 +743,14 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 	/// </summary>
 	public PlayCharacter GetNearestCharacter(PlayCharacter me, float maxDistance){
 		if (!gameStart) return null;
-		float distanceAndDirection = 1000f;
+		float nearestDistance = 1000f;
 		PlayCharacter nearest = null;
 		for (int i = 0; i < GetCharacterListLive.Count; i++){
 			if (GetCharacterListLive[i] != me && GetCharacterListLive[i].IsDetectable()){
 				float dist = (GetCharacterListLive[i].transform.position - me.transform.position).magnitude;
 				if (dist <= maxDistance){
-					if (dist < distanceAndDirection){
-						distanceAndDirection = dist;
+					if (dist < nearestDistance){
+						nearestDistance = dist;
 						nearest = GetCharacterListLive[i];
 					}
 				}
@@ -765,14 +764,14 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 	/// </summary>
 	public PlayCharacter GetNearestCharacterOnly(PlayCharacter me, float maxDistance){
 		if (!gameStart) return null;
-		float distanceAndDirection = 1000f;
+		float nearestDistance = 1000f;
 		PlayCharacter nearest = null;
 		for (int i = 0; i < GetCharacterListLive.Count; i++){
 			if (GetCharacterListLive[i] != me && GetCharacterListLive[i].GetTeamSide != PlayerID.npc && GetCharacterListLive[i].IsDetectable()){
 				float dist = (GetCharacterListLive[i].transform.position - me.transform.position).magnitude;
 				if (dist <= maxDistance){
-					if (dist < distanceAndDirection){
-						distanceAndDirection = dist;
+					if (dist < nearestDistance){
+						nearestDistance = dist;
 						nearest = GetCharacterListLive[i];
 					}
 				}
@@ -786,25 +785,25 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 	/// besides the 1000 starting bound.
 	/// </summary>
 	public PlayCharacter GetMaxGemCharacter(PlayCharacter me){
-		List<PlayCharacter> relations = new List<PlayCharacter>();
+		List<PlayCharacter> gemHolders = new List<PlayCharacter>();
 		for (int i = 0; i < characterListPlayer.Count; i++){
 			if (characterListPlayer[i] != me && characterListPlayer[i].GetCurrentGemItemCount >= 5){
-				relations.Add(characterListPlayer[i]);
+				gemHolders.Add(characterListPlayer[i]);
 			}
 		}
 
 		PlayCharacter nearest = null;
-		float distanceAndDirection = 1000f;
-		for (int i = 0; i < relations.Count; i++){
-			if (relations[i].IsDetectable()){
-				float dist = (relations[i].transform.position - me.transform.position).magnitude;
-				if (dist < distanceAndDirection){
-					distanceAndDirection = dist;
-					nearest = relations[i];
+		float nearestDistance = 1000f;
+		for (int i = 0; i < gemHolders.Count; i++){
+			if (gemHolders[i].IsDetectable()){
+				float dist = (gemHolders[i].transform.position - me.transform.position).magnitude;
+				if (dist < nearestDistance){
+					nearestDistance = dist;
+					nearest = gemHolders[i];
 				}
 			}
 		}
-		relations.Clear();
+		gemHolders.Clear();
 		return nearest;
 	}
 
@@ -820,15 +819,15 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 	public GameObject GetNearestGem(Vector3 pos, float maxDistance = 100000){
 		if (!gameStart) return null;
 
-		float distanceAndDirection = 1000f;
+		float nearestDistance = 1000f;
 		GameObject nearest = null;
 		for (int i = 0; i < dropItemList.Count; i++){
 			float dist = (dropItemList[i].transform.position - pos).magnitude;
 			// Items at or beyond maxDistance are skipped. The 1000 starting bound still caps the
 			// result when maxDistance is larger.
 			if (maxDistance <= dist) continue;
-			if (dist < distanceAndDirection){
-				distanceAndDirection = dist;
+			if (dist < nearestDistance){
+				nearestDistance = dist;
 				nearest = dropItemList[i];
 			}
 		}
@@ -881,9 +880,9 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 		characterListRank.AddRange(characterListPlayer);
 		characterListRank.Sort(CompareScoreByGem);
 
-		int num = 1;
+		int rank = 1;
 		for (int i = 0; i < characterListRank.Count; i++) {
-			MonoBehaviourSingleton<UIManager>.instance.SetRank (characterListRank[i].GetPlayerIndex,num++,
+			MonoBehaviourSingleton<UIManager>.instance.SetRank (characterListRank[i].GetPlayerIndex,rank++,
 				characterListRank[i].GetCharacterInfo.nickName, 
 				characterListRank[i].GetCurrentGemItemCount, 
 				characterListRank[i].GetKillCount);

@@ -766,7 +766,7 @@ public class PlayCharacter : MonoBehaviour
 		MonoBehaviourSingleton<UIManager>.instance.InitHP(team, playerIndex, characterInfo.nickName);
 		MonoBehaviourSingleton<UIManager>.instance.SetGemAmount(team, playerIndex, currentGemItemCount);
 
-		transform.position = MonoBehaviourSingleton<StageList>.instance.GetCurrentStage().GetPlayerSpawnPostion();
+		transform.position = MonoBehaviourSingleton<StageList>.instance.GetCurrentStage().GetPlayerSpawnPosition();
 		currentHP = hp;
 		currentDamage = damage;
 		currentSpeed = speed;

@@ -133,7 +133,7 @@ public class StageInfo : MonoBehaviour {
     /// Returns a random free respawn point: one not used in the last 2 seconds and without a live
     /// player inside its square. Returns Vector3.zero when none is free.
     /// </summary>
-    public Vector3 GetPlayerSpawnPostion() {
+    public Vector3 GetPlayerSpawnPosition() {
         // 서로 겹치지 않는 랜덤 포지션을 보낸다
         List<GameObject> tempSpawnPlayerList = new List<GameObject>(); // 플레이어 리스폰 포인트
 
@@ -203,7 +203,7 @@ public class StageInfo : MonoBehaviour {
 
     // 2초간 스폰 리스트에 못들어오도록 한다
     private IEnumerator AddRespawnList(GameObject spawnzone) {
-        // Dictionary.Add throws if the point is already blocked; GetPlayerSpawnPostion leaves
+        // Dictionary.Add throws if the point is already blocked; GetPlayerSpawnPosition leaves
         // blocked points out, so it never picks one twice.
         playerSpawnList.Add(spawnzone, 0);
 

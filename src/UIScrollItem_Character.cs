@@ -202,7 +202,7 @@ public class UIScrollItem_Character : MonoBehaviour {
 
 	public void SetFreeRaminTimeInfo()
 	{
-		CharacterPlayUseInfo useInfo = MonoBehaviourSingleton<GamePlayManager> .instance.UpdateCharacterUseInfo (info.No);
+		CharacterPlayUseInfo useInfo = MonoBehaviourSingleton<GamePlayManager> .instance.GetCharacterUseInfo (info.No);
 
 		if (useInfo != null)
 		{
