@@ -35,15 +35,15 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
 		controllerSize.y = Background.rect.size.y * 0.5f * 
 			MonoBehaviourSingleton<UIManager>.instance.gameObject.GetComponent<RectTransform> ().localScale.y * 0.8f;
 		Debug.Log ("Controller Size " + controllerSize);
-		var tmpRectTransform = GetComponent<RectTransform> ();
+		var rectTransform = GetComponent<RectTransform> ();
 		var rect = GetComponent<RectTransform> ().rect;
-		boundary.x = tmpRectTransform.position.x - rect.width * 0.5f * 
+		boundary.x = rectTransform.position.x - rect.width * 0.5f * 
 			MonoBehaviourSingleton<UIManager>.instance.gameObject.GetComponent<RectTransform> ().localScale.x;
-		boundary.y = tmpRectTransform.position.x + rect.width * 0.5f * 
+		boundary.y = rectTransform.position.x + rect.width * 0.5f * 
 			MonoBehaviourSingleton<UIManager>.instance.gameObject.GetComponent<RectTransform> ().localScale.x;
-		boundary.w = tmpRectTransform.position.y - rect.height * 0.5f * 
+		boundary.w = rectTransform.position.y - rect.height * 0.5f * 
 			MonoBehaviourSingleton<UIManager>.instance.gameObject.GetComponent<RectTransform> ().localScale.x;
-		boundary.z = tmpRectTransform.position.y + rect.height * 0.5f * 
+		boundary.z = rectTransform.position.y + rect.height * 0.5f * 
 			MonoBehaviourSingleton<UIManager>.instance.gameObject.GetComponent<RectTransform> ().localScale.x;
 	}
 
@@ -81,9 +81,9 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
 			return;
 		}
 		var nowPos = MonoBehaviourSingleton<UIManager>.instance.GetScreenToWorldPosition(eventData.position);
-		Vector3 d = nowPos - startBackgroundPosition;
-		d.z = 0;
-		var dragOverFrame = d;
+		Vector3 dragDelta = nowPos - startBackgroundPosition;
+		dragDelta.z = 0;
+		var dragOverFrame = dragDelta;
 		// Keeps the knob inside the circle. With radius 80, a drag of (120,0) puts the knob at
 		// (80,0).
 		if (dragOverFrame.magnitude > controllerSize.x)
@@ -98,9 +98,9 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
 		PointPosition.normalized : PointPosition;
 		// dragOver holds the part of the drag past the rim, (40,0) in the example. It is zero
 		// while the finger stays inside the circle.
-		if(d.magnitude > controllerSize.x)
+		if(dragDelta.magnitude > controllerSize.x)
 		{
-			dragOver = d - dragOverFrame;
+			dragOver = dragDelta - dragOverFrame;
 		}
 		else
 		{
@@ -123,9 +123,8 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
 			return;
 		}
 		var worldPos = MonoBehaviourSingleton<UIManager>.instance.GetScreenToWorldPosition(eventData.position);
-		var tmpW = worldPos;
-		tmpW.z = Background.position.z;
-		Background.position = tmpW;
+		worldPos.z = Background.position.z;
+		Background.position = worldPos;
 		// Drag offsets are measured from this point. The OnDrag call then centres the knob under
 		// the finger.
 		startBackgroundPosition = Background.position;
@@ -142,7 +141,7 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
        
 		// Dividing by the x radius makes a knob on the rim give length 1. This is computed before
 		// the reset moves the knob.
-		Vector2 retZeroPoint = (Knob.position - startBackgroundPosition) / controllerSize.x;
+		Vector2 releaseOffset = (Knob.position - startBackgroundPosition) / controllerSize.x;
 		Background.position = InitPos;
 		Knob.position = Background.position;
 
@@ -151,7 +150,7 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
 		PointPosition.x = PointPosition.y = 0;
 		if(finishDrag!=null)
 		{
-			finishDrag (retZeroPoint);
+			finishDrag (releaseOffset);
 		}
 	}
 

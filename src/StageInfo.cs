@@ -114,16 +114,16 @@ public class StageInfo : MonoBehaviour {
     public List<Vector3> GetPlayerSpawnZoneList(int count) {
         List<Vector3> list = new List<Vector3>();
 
-        List<GameObject> tempforLoop = new List<GameObject>();
+        List<GameObject> remainingPoints = new List<GameObject>();
 
-        tempforLoop.AddRange(spawnzonePlayerList);
+        remainingPoints.AddRange(spawnzonePlayerList);
 
         for (int i = 0; i < count; ++i) {
-            int rndIndex = Random.Range(0, tempforLoop.Count); // 랜덤 위치
+            int rndIndex = Random.Range(0, remainingPoints.Count); // 랜덤 위치
 
-            list.Add(tempforLoop[rndIndex].transform.position
+            list.Add(remainingPoints[rndIndex].transform.position
                 + new Vector3(Random.Range(-spawnZoneWidth, spawnZoneWidth), 0, Random.Range(-spawnZoneWidth, spawnZoneWidth))); // 리스트에서 뽑은 지점애서 랜덤 위치
-            tempforLoop.RemoveAt(rndIndex);
+            remainingPoints.RemoveAt(rndIndex);
         }
 
         return list;
@@ -187,15 +187,15 @@ public class StageInfo : MonoBehaviour {
     public List<Vector3> GetNPCSpawnZoneList(int count) {
         List<Vector3> list = new List<Vector3>();
 
-        List<GameObject> tempforLoop = new List<GameObject>();
+        List<GameObject> remainingPoints = new List<GameObject>();
 
-        tempforLoop.AddRange(spawnzoneNPCList);
+        remainingPoints.AddRange(spawnzoneNPCList);
 
         for (int i = 0; i < count; ++i) {
-            int rndIndex = Random.Range(0, tempforLoop.Count); // 랜덤 위치
+            int rndIndex = Random.Range(0, remainingPoints.Count); // 랜덤 위치
 
-            list.Add(tempforLoop[rndIndex].transform.position); // 리스트에서 뽑은 지점
-            tempforLoop.RemoveAt(rndIndex);
+            list.Add(remainingPoints[rndIndex].transform.position); // 리스트에서 뽑은 지점
+            remainingPoints.RemoveAt(rndIndex);
         }
 
         return list;

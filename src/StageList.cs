@@ -42,12 +42,12 @@ public class StageList : MonoBehaviourSingleton<StageList> {
 
         // An empty prefab slot returns null and leaves selectStage at the previous stage.
         if (stageObject != null) {
-            GameObject temp = GameObject.Instantiate<GameObject>(stageObject);
-            temp.transform.parent = this.transform;
-            temp.transform.localPosition = Vector3.zero;
-            temp.transform.localRotation = Quaternion.Euler(0, 0, 0);
-            temp.SetActive(true);
-            selectStage = temp.GetComponent<StageInfo>();
+            GameObject stageInstance = GameObject.Instantiate<GameObject>(stageObject);
+            stageInstance.transform.parent = this.transform;
+            stageInstance.transform.localPosition = Vector3.zero;
+            stageInstance.transform.localRotation = Quaternion.Euler(0, 0, 0);
+            stageInstance.SetActive(true);
+            selectStage = stageInstance.GetComponent<StageInfo>();
 
             return selectStage;
         }

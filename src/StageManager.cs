@@ -14,8 +14,8 @@ public class StageManager : MonoBehaviour {
 		if (Input.GetMouseButtonDown (0)) {
 			Vector3 mouseScreenPos = Input.mousePosition;
 			RaycastHit hit;
-			Ray ray2 = Camera.main.ScreenPointToRay (mouseScreenPos);
-			if (Physics.Raycast (ray2, out hit)) {
+			Ray ray = Camera.main.ScreenPointToRay (mouseScreenPos);
+			if (Physics.Raycast (ray, out hit)) {
 				if (hit.collider.GetComponent<StageItem> () != null) {
 					selectItem = hit.collider.GetComponent<StageItem> ();
 				}
@@ -24,8 +24,8 @@ public class StageManager : MonoBehaviour {
 		if (selectItem != null) {
 			// The mouse position has z = 0, so this world point lies on the camera's near plane.
 			// It is not a ground hit.
-			Vector3 idx = Camera.main.ScreenToWorldPoint (Input.mousePosition);
-			selectItem.MoveItem (idx);
+			Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint (Input.mousePosition);
+			selectItem.MoveItem (mouseWorldPos);
 		}
 	}
 

@@ -39,10 +39,10 @@ public class TestPlayCharacter : PlayCharacter {
 
         // 캐릭터 외형 설정
         characterInfo.characterList = new System.Collections.Generic.List<CharacterInfo>();
-        CharacterInfo temp = new CharacterInfo();
-        temp.characterNo = CharacterNo; // 성별, 임시로 할당
-        temp.lv = CharacterLv;
-        characterInfo.characterList.Add(temp);
+        CharacterInfo charInfo = new CharacterInfo();
+        charInfo.characterNo = CharacterNo; // 성별, 임시로 할당
+        charInfo.lv = CharacterLv;
+        characterInfo.characterList.Add(charInfo);
 
         // 그외 정보
         characterInfo.team = PlayerID.red;
@@ -53,7 +53,7 @@ public class TestPlayCharacter : PlayCharacter {
         // 클래스에 셋팅하고, 생성
         this.characterInfo = characterInfo;
         // Stats are set after CreateCharacter so the inspector values are what remain.
-        CreateCharacter(temp, true);
+        CreateCharacter(charInfo, true);
 
         hp = TEST_hp;
         damage = TEST_damage;

@@ -54,11 +54,11 @@ public class TrapCradle : Trap {
 
         yield return new WaitForSeconds(ReadyTime);
 
-        GameObject temp = Instantiate(Bullet);
+        GameObject firedBullet = Instantiate(Bullet);
         Vector3 pos = EffectReady.transform.position;
         // The bullet spawns at y 0, below the effect.
         pos.y = 0;
-        temp.transform.position = pos;
+        firedBullet.transform.position = pos;
 
         Vector3 direction = target - transform.position;
         direction.y = 0;
