@@ -110,7 +110,7 @@ public class AIActionNPCRunaway : AIActionBase
         Vector3 characterDirVec = CommonFunc.GetVectorFromDegree(characterDir);
 
         float hitAngle = 0f;
-        if (CheckWall2(characterDirVec, out hitAngle) == true)
+        if (RaycastWall(characterDirVec, out hitAngle) == true)
         {
             float hitPlus90 = CommonFunc.GetDegreeAbs(hitAngle + 90f);
             float hitMinus90 = CommonFunc.GetDegreeAbs(hitAngle - 90f);
@@ -133,7 +133,7 @@ public class AIActionNPCRunaway : AIActionBase
         return moveDir;
     }
 
-    bool CheckWall2(Vector3 dir, out float normalDegree)
+    bool RaycastWall(Vector3 dir, out float normalDegree)
     {
         normalDegree = 0f;
 

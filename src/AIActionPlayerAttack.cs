@@ -86,10 +86,10 @@ public class AIActionPlayerAttack : AIActionBase
             if (distVec.magnitude < 5f)
             {
                 // 20%확률은 서있을지 이동합지 선택
-                int randAngAbs = Random.Range(0, 10);
+                int standRoll = Random.Range(0, 10);
                 // Random.Range(0, 10) gives 0 to 9, so values 0 and 1 mean standing about 20% of
                 // the time.
-                if (randAngAbs < 2)
+                if (standRoll < 2)
                 {
                     // 서있기
                     character.OnStand();
@@ -103,18 +103,18 @@ public class AIActionPlayerAttack : AIActionBase
                     int angle2 = Random.Range(90, 45);
                     int angle3 = Random.Range(-145, -180);
                     int angle4 = Random.Range(145, 180);
-                    int randPos = Random.Range(0, 4);
+                    int angleChoice = Random.Range(0, 4);
 
                     int moveAngle = 0;
-                    if(randPos == 0) moveAngle = angle1;
-                    if (randPos == 1) moveAngle = angle2;
-                    if (randPos == 2) moveAngle = angle3;
-                    if (randPos == 3) moveAngle = angle4;
+                    if(angleChoice == 0) moveAngle = angle1;
+                    if (angleChoice == 1) moveAngle = angle2;
+                    if (angleChoice == 2) moveAngle = angle3;
+                    if (angleChoice == 3) moveAngle = angle4;
 
                     // 계산한 방향에서 5만큼 이동하도록 함
-                    Vector3 nextPos = CommonFunc.GetVectorFromDegree(CommonFunc.GetDegree(distVec) + moveAngle);
-                    nextPos = nextPos.normalized * 5f;
-                    character.OnMoveTarget(character.transform.position + nextPos);
+                    Vector3 moveOffset = CommonFunc.GetVectorFromDegree(CommonFunc.GetDegree(distVec) + moveAngle);
+                    moveOffset = moveOffset.normalized * 5f;
+                    character.OnMoveTarget(character.transform.position + moveOffset);
                 }
 
                 // 공격은 플레이어 가슴 근처를 향해서 함

@@ -126,9 +126,9 @@ public class AIActionPlayerMove : AIActionBase
 
                 Vector3 distVec = attackTarget.transform.position - character.transform.position;
 
-                int randAngAbs = Random.Range(0, 10);
+                int standRoll = Random.Range(0, 10);
                 // Values 0 and 1 out of 0 to 9 mean standing about 20% of the time.
-                if (randAngAbs < 2)
+                if (standRoll < 2)
                 {
                     character.OnStand();
                 }
@@ -139,13 +139,13 @@ public class AIActionPlayerMove : AIActionBase
                     int angle2 = Random.Range(90, 45);
                     int angle3 = Random.Range(-145, -180);
                     int angle4 = Random.Range(145, 180);
-                    int randPos = Random.Range(0, 4);
+                    int angleChoice = Random.Range(0, 4);
 
                     int moveAngle = 0;
-                    if (randPos == 0) moveAngle = angle1;
-                    if (randPos == 1) moveAngle = angle2;
-                    if (randPos == 2) moveAngle = angle3;
-                    if (randPos == 3) moveAngle = angle4;
+                    if (angleChoice == 0) moveAngle = angle1;
+                    if (angleChoice == 1) moveAngle = angle2;
+                    if (angleChoice == 2) moveAngle = angle3;
+                    if (angleChoice == 3) moveAngle = angle4;
 
                     // 계산한 방향에서 5만큼 이동하도록 함
                     moveDir = CommonFunc.GetVectorFromDegree(CommonFunc.GetDegree(distVec) + moveAngle);

@@ -118,7 +118,7 @@ public class AIActionPlayerRunaway : AIActionBase
 
         float hitAngle = 0f;
 
-        GameObject hitObj = CheckWall2(characterDirVec, out hitAngle);
+        GameObject hitObj = RaycastObstacle(characterDirVec, out hitAngle);
         if (hitObj != null && hitObj.layer == LayerMask.NameToLayer("Wall"))
         {
             float hitPlus90 = CommonFunc.GetDegreeAbs(hitAngle + 90f);
@@ -144,7 +144,7 @@ public class AIActionPlayerRunaway : AIActionBase
         return moveDir;
     }
 
-    GameObject CheckWall2(Vector3 dir, out float normalDegree)
+    GameObject RaycastObstacle(Vector3 dir, out float normalDegree)
     {
         normalDegree = 0f;
 

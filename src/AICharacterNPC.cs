@@ -293,16 +293,14 @@ public class AICharacterNPC : AICharacter
                             // 공격 범위 안일 때
                             if (distance <= AttackRange)
                             {
-                                // Decision index 0 applies inside attack range, 1 inside target
-                                // range, 2 at low HP; state index 0 applies out of range, 1 in
-                                // range.
-                                actionScore[i] += actionList[i].decisionList[0].score;
+                                actionScore[i] += actionList[i].decisionList[(int)AIDecisionType.AttackRange].score;
                             }
 
                             // 타겟 범위 안일 때
                             if (distance <= TargetRange)
                             {
-                                actionScore[i] += actionList[i].decisionList[1].score;
+                                actionScore[i] += actionList[i].decisionList[(int)AIDecisionType.TargetRange].score;
+                                // State index 0 applies out of target range, 1 in range.
                                 actionScore[i] += actionList[i].stateList[1].score;
 
                                 if(changeRangeWarning == false)
@@ -323,7 +321,7 @@ public class AICharacterNPC : AICharacter
                             // 체력 범위에 따른 점수 계산
                             if (hp <= myCharacter.GetHP(RunAwayHP))
                             {
-                                actionScore[i] += actionList[i].decisionList[2].score;
+                                actionScore[i] += actionList[i].decisionList[(int)AIDecisionType.LowHP].score;
                             }
                         }
 
@@ -333,11 +331,11 @@ public class AICharacterNPC : AICharacter
                         // if actionList is shorter.
                         for (int i = 0; i < actionScore.Length; i++)
                         {
-                            SelectActionInfo score;
-                            score.type = (AIActionType)i;
-                            score.score = actionScore[i];
+                            SelectActionInfo info;
+                            info.type = (AIActionType)i;
+                            info.score = actionScore[i];
 
-                            selectActionScore.Add(score);
+                            selectActionScore.Add(info);
                         }
                         // The comparer never returns 0, so the order of equal scores is not fixed;
                         // the random pick below handles near ties.

@@ -89,7 +89,7 @@ public class CharacterAnimation : MonoBehaviour
         return gameObject.GetComponent<Animation>()[animList[animIndex].name].time;
     }
 
-    int currrentAnimIndex = 0;
+    int currentAnimIndex = 0;
 
     /// <summary>
     /// Switching keeps the playback position by carrying prevTime, for example from
@@ -97,7 +97,7 @@ public class CharacterAnimation : MonoBehaviour
     /// </summary>
     public void ChangeAnimation(int animIndex, float prevTime)
     {
-        currrentAnimIndex = animIndex;
+        currentAnimIndex = animIndex;
         gameObject.GetComponent<Animation>().clip = animList[animIndex];
         gameObject.GetComponent<Animation>()[animList[animIndex].name].time = prevTime;
         gameObject.GetComponent<Animation>().Play();
@@ -108,6 +108,6 @@ public class CharacterAnimation : MonoBehaviour
     {
         // Affects only the clip last chosen through ChangeAnimation; Play leaves this index
         // unchanged.
-        gameObject.GetComponent<Animation>()[animList[currrentAnimIndex].name].speed = speed;        
+        gameObject.GetComponent<Animation>()[animList[currentAnimIndex].name].speed = speed;        
     }
 }

@@ -13,25 +13,25 @@ public class CharacterRenderer : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		Renderer[] render = GetComponentsInChildren<Renderer>();
-		for (int i = 0; i < render.Length; i++)
+		Renderer[] renderers = GetComponentsInChildren<Renderer>();
+		for (int i = 0; i < renderers.Length; i++)
 		{
 			// Shadow and particle renderers are left out, so they keep their materials during
 			// immortality.
-			if (render[i].name == "Shadow")
+			if (renderers[i].name == "Shadow")
 			{
 				//何もしない
 			}
-			else if (render[i].GetComponent<ParticleSystem>() != null)
+			else if (renderers[i].GetComponent<ParticleSystem>() != null)
 			{
 				//何もしない
 			}
 			else
 			{
-				MaterialInfo mat = new MaterialInfo();
-				mat.renderer = render[i].GetComponent<Renderer>();
-				mat.mat = render[i].GetComponent<Renderer>().sharedMaterial;
-				matList.Add(mat);
+				MaterialInfo info = new MaterialInfo();
+				info.renderer = renderers[i].GetComponent<Renderer>();
+				info.mat = renderers[i].GetComponent<Renderer>().sharedMaterial;
+				matList.Add(info);
 			}
 		}
 	}

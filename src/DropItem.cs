@@ -16,7 +16,7 @@ public class DropItem : MonoBehaviour, ICollider
 	private CollisionEvent collider;
 	private bool isActive;
 	//取得処理に入っているかどうか確認用フラグ
-	private bool accuireReserve;
+	private bool acquireReserved;
 	//完全に取得しているかどうか
 	private bool isGetComplete;
 
@@ -65,19 +65,19 @@ public class DropItem : MonoBehaviour, ICollider
 		if (collision.gameObject.GetComponent<PlayCharacter>() != null)
 		{
 			// Ignores further touches until the current pickup request answers.
-			if (accuireReserve == true)
+			if (acquireReserved == true)
 			{
 				//取得予約がかかっているので無効であることを返す
 				return;
 			}
-			accuireReserve = true;
+			acquireReserved = true;
 			collision.gameObject.GetComponent<PlayCharacter>().GetItem(this, (int result) =>
 			{
 				//error 入れない
 				if (result == 0)
 				{
 					//跳ね返しの処理入れたのでこの関数はここまで
-					accuireReserve = false;
+					acquireReserved = false;
 				}
 			});
 		}
@@ -96,7 +96,7 @@ public class DropItem : MonoBehaviour, ICollider
 		GetComponent<Rigidbody>().AddForce(new Vector3(UnityEngine.Random.Range(-50, 50), 0, UnityEngine.Random.Range(-50, 50)));
 		isActive = false;
 		isGetComplete = false;
-		accuireReserve = false;
+		acquireReserved = false;
 		//コライダーオフっとく
 		collider.GetComponent<Collider>().enabled = false;
 
