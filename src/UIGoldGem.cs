@@ -108,9 +108,9 @@ public class UIGoldGem : MonoBehaviour {
 		}
 	}
 
-	IEnumerator WaitDisableEffect (GameObject obj, GameObject effect) {
+	IEnumerator WaitDisableEffect (GameObject label, GameObject effect) {
 		yield return new WaitForSeconds (5f);
-		obj.SetActive (false);
+		label.SetActive (false);
 		effect.SetActive (false);
 	}
 

@@ -56,9 +56,9 @@ public class UIGoodsList : MonoBehaviourSingleton<UIGoodsList>
             return go;
         }
 
-        GameObject goodsItem2 = Instantiate(Resources.Load<GameObject>(goodsPath + goods));
-        goodsItem2.name = goods;
-        return goodsItem2;
+        GameObject newItem = Instantiate(Resources.Load<GameObject>(goodsPath + goods));
+        newItem.name = goods;
+        return newItem;
     }
 
     public void ReturnGoodsItem(GameObject goods)

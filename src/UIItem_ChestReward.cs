@@ -75,7 +75,7 @@ public class UIItem_ChestReward : MonoBehaviour
 			{
 				// Example: 7 cards owned of 10 needed gives 70; over the requirement it is clamped
 				// to 100.
-				float fill = ((float)userInfo.amount / (float)abilityInfo.upgradeNeedAmount) * 100;
+				float fill = ((float)userInfo.amount / abilityInfo.upgradeNeedAmount) * 100;
 				if (fill > 100)
 				{
 					fill = 100;
@@ -183,10 +183,10 @@ public class UIItem_ChestReward : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Animates the card count from prevAmount to prevAmount + accuireAmount in steps, playing a
+	/// Animates the card count from prevAmount to prevAmount + acquireAmount in steps, playing a
 	/// sound per step.
 	/// </summary>
-	IEnumerator Attach(int prevAmount, int accuireAmount, int needAmount, bool isMax, System.Action<int>	finish)
+	IEnumerator Attach(int prevAmount, int acquireAmount, int needAmount, bool isMax, System.Action<int>	finish)
 	{
 		if (isMax) {
 			CharacterLvup.value = 100;
@@ -196,21 +196,21 @@ public class UIItem_ChestReward : MonoBehaviour
 		// Step size grows with the reward: over 100 steps by 100, over 50 by 10, over 10 by 5,
 		// otherwise by 1.
 		int add = 1;
-		if (accuireAmount > 100)
+		if (acquireAmount > 100)
 		{
 			add = 100;
 		}
-		else if (accuireAmount > 50)
+		else if (acquireAmount > 50)
 		{
 			add = 10;
 		}
-		else if (accuireAmount > 10)
+		else if (acquireAmount > 10)
 		{
 			add = 5;
 		}
 		// Spreads the steps over about 3 seconds, capped at 0.1 s per step. Example: 30 cards,
 		// step 5, gives 6 steps, 3/6 = 0.5, capped to 0.1.
-		float term = 3.0f / (accuireAmount / add);
+		float term = 3.0f / (acquireAmount / add);
 		if (term > 0.1f)
 		{
 			term = 0.1f;
@@ -218,12 +218,12 @@ public class UIItem_ChestReward : MonoBehaviour
 		
 		float checkTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
 		float waitTime = 0.0f;
-		while(addAmount < accuireAmount)
+		while(addAmount < acquireAmount)
 		{
 			yield return new WaitForSeconds(0.016666f);
-			float temp = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime() - checkTime;
+			float delta = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime() - checkTime;
 			checkTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
-			waitTime += temp;
+			waitTime += delta;
 			if (waitTime > term)
 			{
 				// Subtracting the term keeps leftover time so the pace does not drift with frame
@@ -233,9 +233,9 @@ public class UIItem_ChestReward : MonoBehaviour
 				addAmount += add;
 				// The last step may overshoot with large step sizes, so the count is clamped to
 				// the reward.
-				if (addAmount > accuireAmount)
+				if (addAmount > acquireAmount)
 				{
-					addAmount = accuireAmount;
+					addAmount = acquireAmount;
 				}
 
 				if (isMax == false)

@@ -98,7 +98,7 @@ public class UIMainCharacter : MonoBehaviourSingleton<UIMainCharacter>
 		createCharacter.SetActive( true );
 
 		CharacterAnimation		animation = createCharacter.GetComponent<CharacterAnimation>();
-		animation.Play( 0, 1 );
+		animation.Play( (int)CharacterAnimation.Anim.Idle, 1 );
 
 		// Moves every renderer to the UICharacter layer so the lobby camera can draw them apart
 		// from other layers.

@@ -68,7 +68,7 @@ public class UIMainChestBox : MonoBehaviour
 
 			// Seconds left = last open time + table wait time - current time; zero or less means
 			// the countdown is over.
-			int waitTime = Immortal<UserDataManager>.instance.GetChestOpenTime() + (int)chestInfo.waitTime - (int)MonoBehaviourSingleton<TimeManager>.instance.GetCurrentTime();
+			int waitTime = Immortal<UserDataManager>.instance.GetChestOpenTime() + chestInfo.waitTime - MonoBehaviourSingleton<TimeManager>.instance.GetCurrentTime();
 			if (waitTime <= 0f) {
 				// Example: 30 gems of 50 needed gives 60; extra gems are clamped to 100.
 				float fill = ((float)Immortal<UserDataManager>.instance.GetGem () / chestInfo.needGem) * 100;
@@ -223,9 +223,9 @@ public class UIMainChestBox : MonoBehaviour
 			yield return new WaitForSeconds (0.0166666f);
 			// Uses game time deltas instead of trusting the 1/60 s wait, so slow frames still
 			// count real time.
-			float	temp = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime() - time;
+			float	delta = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime() - time;
 			time = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
-			waitTimesecond -= temp;
+			waitTimesecond -= delta;
 			if ((int)waitTimesecond != currentTime) {
 				hour = (int)waitTimesecond / (60*60);
 				min = (int)(waitTimesecond % (60*60)) / 60;

@@ -81,7 +81,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
     List<UIIndicator> IndicatorTextList = new List<UIIndicator>();
 
     List<UIPlayerkillInfo> UIKillList = new List<UIPlayerkillInfo>();
-    int currentUISkillIndex = 0;
+    int shownKillInfoCount = 0;
 
     List<UIPlayerRecord> UIPlayerRecordList = new List<UIPlayerRecord>();
     List<Vector3> UIPlayerRecordListPosList = new List<Vector3>();
@@ -180,7 +180,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         transform.position = new Vector3(1000, 0, 0);
 
         // Subscribes for the life of the object; OnDestroy removes the listener.
-        Immortal<UIMessageProcess>.instance.AddListener(new UIMessageProcess.OnMessage(ProcessMessage));
+        Immortal<UIMessageProcess>.instance.AddListener(ProcessMessage);
         Debug.Log("====>UIManager.Awake");
     }
 
@@ -188,7 +188,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
     {
         base.OnDestroy();
         if (Immortal<UIMessageProcess>.CheckInstance())
-            Immortal<UIMessageProcess>.instance.RemoveListener(new UIMessageProcess.OnMessage(ProcessMessage));
+            Immortal<UIMessageProcess>.instance.RemoveListener(ProcessMessage);
     }
 
     // Start is called before the first frame update
@@ -279,7 +279,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
         SetGemBonusMultiply();
 
-        LvExp.GetComponent<UIUserLv>().SetInfo(Immortal<UserDataManager>.instance.GetGrade(), Immortal<UserDataManager>.instance.GetExp());
+        LvExp.SetInfo(Immortal<UserDataManager>.instance.GetGrade(), Immortal<UserDataManager>.instance.GetExp());
     }
 
     public void SetLobbyCharacter()
@@ -615,7 +615,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
     public void SetGameTime(int remainTime)
     {
-        int min = (int)(remainTime / 60);
+        int min = remainTime / 60;
         int sec = remainTime % 60;
 
         // The warning colour stays on until ShowGameTime(true) resets it.
@@ -624,34 +624,34 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
             gameTimeText.color = gameTimeWarningColor;
         }
 
-        string str;
+        string timeText;
         // In the last 10 seconds only the seconds are shown and the pulse is replayed on every
         // update, e.g. 75 shows "01:15" and 9 shows "9".
         if (min == 0 && sec <= 10)
         {
-            str = sec.ToString();
+            timeText = sec.ToString();
 
             gameTimeText.GetComponent<TweenCurveScale>().Play();
         }
         else
         {
-            str = string.Format("{0:D2}", min) + ":" + string.Format("{0:D2}", sec);
+            timeText = string.Format("{0:D2}", min) + ":" + string.Format("{0:D2}", sec);
         }
 
-        gameTimeText.text = str;
+        gameTimeText.text = timeText;
     }
 
     public void SetKillInfo(string killUserName, string KilledUserName)
     {
         // Stops when all pooled entries are in use; extra kill messages are dropped rather than
         // growing the pool.
-        if (currentUISkillIndex == UIKillList.Count)
+        if (shownKillInfoCount == UIKillList.Count)
             return;
 
         // The first hidden entry is taken; the index counts the shown entries, and HideKillInfo
         // steps it back when one hides itself.
         UIPlayerkillInfo killInfo = UIKillList.Find(k => k.gameObject.activeSelf == false);
-        currentUISkillIndex++;
+        shownKillInfoCount++;
         killInfo.gameObject.SetActive(true);
         killInfo.SetInfo(killUserName, KilledUserName);
     }
@@ -660,7 +660,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
     {
         // Called by each UIPlayerkillInfo when it hides itself; pairs one-to-one with a successful
         // SetKillInfo.
-        currentUISkillIndex--;
+        shownKillInfoCount--;
     }
 
     public void SetRank(int playerIndex, int rank, string name, int amount, int killCount)
@@ -815,9 +815,9 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         {
             yield return new WaitForSeconds(0.016666f);
 
-            float time2 = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime() - checkTime;
+            float delta = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime() - checkTime;
             checkTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
-            waitTime += time2;
+            waitTime += delta;
         } while (waitTime < time);
 
         damageUI.SetActive(false);

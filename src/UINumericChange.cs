@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class UINumericChange : MonoBehaviour
 {
     Text textField = null;
-    Coroutine ShowTotalScore;
+    Coroutine countRoutine;
 
     void Awake()
     {
@@ -32,11 +32,11 @@ public class UINumericChange : MonoBehaviour
         if (current_Score == number)
             return;
 
-        if (ShowTotalScore != null)
+        if (countRoutine != null)
         {
-            StopCoroutine(ShowTotalScore);
+            StopCoroutine(countRoutine);
         }
-        ShowTotalScore = StartCoroutine(ShowScore(current_Score, number));
+        countRoutine = StartCoroutine(ShowScore(current_Score, number));
     }
 
     IEnumerator ShowScore(int current, int number)

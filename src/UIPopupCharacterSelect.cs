@@ -139,12 +139,12 @@ public class UIPopupCharacterSelect : UIPopup {
     private void Awake() {
         // The listener is added once for the object's lifetime. ProcessMessage drops messages
         // while the popup is inactive.
-        Immortal<UIMessageProcess>.instance.AddListener(new UIMessageProcess.OnMessage(ProcessMessage));
+        Immortal<UIMessageProcess>.instance.AddListener(ProcessMessage);
     }
 
     private void OnDestroy() {
         if (Immortal<UIMessageProcess>.CheckInstance())
-            Immortal<UIMessageProcess>.instance.RemoveListener(new UIMessageProcess.OnMessage(ProcessMessage));
+            Immortal<UIMessageProcess>.instance.RemoveListener(ProcessMessage);
     }
 
     private void Start() {
@@ -559,7 +559,7 @@ public class UIPopupCharacterSelect : UIPopup {
         createCharacter.transform.localRotation = Quaternion.Euler(new Vector3(0, -180, 0));
         createCharacter.transform.localScale = new Vector3(150, 150, 1);
         createCharacter.SetActive(true);
-        createCharacter.GetComponent<CharacterAnimation>().Play(0, 1);
+        createCharacter.GetComponent<CharacterAnimation>().Play((int)CharacterAnimation.Anim.Idle, 1);
 
         Renderer[] rendArr = createCharacter.GetComponentsInChildren<Renderer>();
         for (int i = 0; i < rendArr.Length; i++) {

@@ -248,7 +248,7 @@ public class UIPopupGameResult : UIPopup
 		createCharacter.transform.localRotation = Quaternion.Euler (new Vector3 (0f, -180f, 0f));
 		createCharacter.transform.localScale = new Vector3 (200f, 200f, 200f);
 		createCharacter.SetActive (true);
-		createCharacter.GetComponent<CharacterAnimation>().Play(0, 1);
+		createCharacter.GetComponent<CharacterAnimation>().Play((int)CharacterAnimation.Anim.Idle, 1);
 		Renderer[] allChildren = createCharacter.GetComponentsInChildren<Renderer>();
 		foreach (Renderer item in allChildren)
 		{

@@ -70,7 +70,7 @@ public class UIPopup_GetCharacter : UIPopup {
         createCharacter.transform.localScale = new Vector3(150f, 150f, 1f);
         createCharacter.SetActive(true);
 
-        createCharacter.GetComponent<CharacterAnimation>().Play(0, 1f);
+        createCharacter.GetComponent<CharacterAnimation>().Play((int)CharacterAnimation.Anim.Idle, 1f);
 
         // Every renderer's sortingOrder is raised by 10 (for example, 0 becomes 10) and its object
         // moved to the UI layer; only objects that hold a renderer change layer, not the root.

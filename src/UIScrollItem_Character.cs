@@ -311,7 +311,7 @@ public class UIScrollItem_Character : MonoBehaviour {
 	/// Counts the card amount up step by step with a sound and a pulse each step. needAmount is
 	/// unused when isMax is true.
 	/// </summary>
-	private IEnumerator Attach(int prevAmount, int accuireAmount, int needAmount, bool isMax, System.Action<int> finish)
+	private IEnumerator Attach(int prevAmount, int acquireAmount, int needAmount, bool isMax, System.Action<int> finish)
 	{
 		if (isMax)
 		{
@@ -323,23 +323,23 @@ public class UIScrollItem_Character : MonoBehaviour {
 		int add = 1;
 		// The step for more than 100 is overwritten by the next check, so anything above 50 steps
 		// by 10.
-		if (accuireAmount > 100)
+		if (acquireAmount > 100)
 		{
 			add = 100;
 		}
-		if (accuireAmount > 50)
+		if (acquireAmount > 50)
 		{
 			add = 10;
 		}
-		else if (accuireAmount > 10)
+		else if (acquireAmount > 10)
 		{
 			add = 5;
 		}
 
 		// The whole count-up aims at 3 s, with steps at most 0.1 s apart: 40 cards step by 5, so
-		// 3/8 is capped to 0.1. Integer division makes the divisor 0 when accuireAmount is below
+		// 3/8 is capped to 0.1. Integer division makes the divisor 0 when acquireAmount is below
 		// add.
-		float term = 3.0f / (accuireAmount / add);
+		float term = 3.0f / (acquireAmount / add);
 
 		if (term > 0.1f)
 		{
@@ -350,7 +350,7 @@ public class UIScrollItem_Character : MonoBehaviour {
 
 		float checkTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime ();
 		float waitTime = 0.0f;
-		while (addAmount < accuireAmount)
+		while (addAmount < acquireAmount)
 		{
 			yield return new WaitForSeconds (0.016666f);
 
@@ -365,8 +365,8 @@ public class UIScrollItem_Character : MonoBehaviour {
 
 				addAmount += add;
 
-				if (addAmount > accuireAmount)
-					addAmount = accuireAmount;
+				if (addAmount > acquireAmount)
+					addAmount = acquireAmount;
 				
 				if (!isMax) {
 					float value = ((float)(prevAmount + addAmount) / (float)needAmount) * 100.0f;

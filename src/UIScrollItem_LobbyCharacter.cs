@@ -46,7 +46,7 @@ public class UIScrollItem_LobbyCharacter : MonoBehaviour {
 			createCharacter.transform.localScale = new Vector3 (150, 150, 1.0f);
 			createCharacter.SetActive (true);
 
-			createCharacter.GetComponent<CharacterAnimation> ().Play(0, 1.0f);
+			createCharacter.GetComponent<CharacterAnimation> ().Play((int)CharacterAnimation.Anim.Idle, 1.0f);
 
 			// Every renderer is moved to the UI layer so the UI camera draws the model.
 			Renderer[] renderers = createCharacter.GetComponentsInChildren<Renderer> ();
@@ -64,7 +64,7 @@ public class UIScrollItem_LobbyCharacter : MonoBehaviour {
 	public void PlayAnim()
 	{
 		if (createCharacter != null) {
-			createCharacter.GetComponent<CharacterAnimation> ().Play(0, 1.0f);
+			createCharacter.GetComponent<CharacterAnimation> ().Play((int)CharacterAnimation.Anim.Idle, 1.0f);
 		}
 	}
 
