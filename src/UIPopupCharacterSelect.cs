@@ -166,13 +166,13 @@ public class UIPopupCharacterSelect : UIPopup {
             itemListSort.Clear();
 
             int slotIndex = 0;
-            foreach (var k in Singleton<TableManager>.instance.CharacterList) {
+            foreach (var entry in Singleton<TableManager>.instance.CharacterList) {
                 GameObject item = Instantiate(this.item);
                 item.transform.SetParent(contentsParent.transform);
                 item.transform.localPosition = Vector3.zero;
                 item.transform.localScale = Vector3.one;
                 UIScrollItem_Character scrollItem = item.GetComponent<UIScrollItem_Character>();
-                scrollItem.InitItem(slotIndex++, k.Value);
+                scrollItem.InitItem(slotIndex++, entry.Value);
                 item.SetActive(true);
 
                 itemList.Add(scrollItem);
@@ -228,7 +228,7 @@ public class UIPopupCharacterSelect : UIPopup {
             itemList[i].RefreshItem(popupType);
 
             if (popupType >= 1) {
-                itemList[i].SetFreeRaminTimeInfo();
+                itemList[i].SetFreeRemainTimeInfo();
             }
         }
 
@@ -256,14 +256,14 @@ public class UIPopupCharacterSelect : UIPopup {
         if (selectCharacterNo > 0) {
             for (int i = 0; i < itemListSort.Count; i++) {
                 if (itemListSort[i].GetCharacterNo() == selectCharacterNo) {
-                    itemListSort[i].GetComponent<UIScrollItem_Character>().OnSelect();
+                    itemListSort[i].OnSelect();
                     break;
                 }
             }
         } else {
             for (int i = 0; i < itemListSort.Count; i++) {
                 if (itemListSort[i].IsSelectable() == true) {
-                    itemListSort[i].GetComponent<UIScrollItem_Character>().OnSelect();
+                    itemListSort[i].OnSelect();
                     break;
                 }
             }
@@ -371,7 +371,7 @@ public class UIPopupCharacterSelect : UIPopup {
             }
 
             Immortal<UserDataManager>.instance.AddNewCharacter(characterNo);
-            itemList[selectIndex].GetComponent<UIScrollItem_Character>().RefreshItem(0);
+            itemList[selectIndex].RefreshItem(0);
 
             buttonBuy.SetActive(false);
             buttonBuyAds.SetActive(false);
@@ -605,9 +605,9 @@ public class UIPopupCharacterSelect : UIPopup {
     private IEnumerator StartWait(int waitTime) {
         float time = waitTime;
 
-        int hour = (int)((float)time / 3600);
-        int min = (int)((float)(time % 3600) / 60);
-        int second = (int)((float)(time % 60));
+        int hour = (int)(time / 3600);
+        int min = (int)((time % 3600) / 60);
+        int second = (int)(time % 60);
 
         string remainTimeStr = "";
 
@@ -626,9 +626,9 @@ public class UIPopupCharacterSelect : UIPopup {
             time -= dif;
 
             if (((int)(time)) != oldTime) {
-                hour = (int)((float)time / 3600);
-                min = (int)((float)(time % 3600) / 60);
-                second = (int)((float)(time % 60));
+                hour = (int)(time / 3600);
+                min = (int)((time % 3600) / 60);
+                second = (int)(time % 60);
 
                 freeRemainTime.text = remainTimeStr + string.Format("{0:D2}", hour) + ":" + string.Format("{0:D2}", min) + ":" + string.Format("{0:D2}", second);
             }

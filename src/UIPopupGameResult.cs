@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// End-of-match result popup. Open fills the rows, and one second later AccuireItem flies the gold
+/// End-of-match result popup. Open fills the rows, and one second later AcquireItem flies the gold
 /// and exp icons to the HUD. Level-up and character-unlock popups come next, then the chest gauge.
 /// The exit button shows only once that whole chain ends.
 /// </summary>
@@ -69,12 +69,12 @@ public class UIPopupGameResult : UIPopup
 			init = true;
 			for (int i = 0; i < 10; i++)
 			{
-				var p_item = Instantiate(item);
-				p_item.transform.SetParent(contentsParentGem.transform);
-				p_item.transform.localPosition = Vector3.zero;
-				p_item.transform.localScale = Vector3.one;
-				p_item.SetActive(true);
-				itemListGem.Add(p_item.GetComponent<UIScrollItem_ResultCharacter>());
+				var row = Instantiate(item);
+				row.transform.SetParent(contentsParentGem.transform);
+				row.transform.localPosition = Vector3.zero;
+				row.transform.localScale = Vector3.one;
+				row.SetActive(true);
+				itemListGem.Add(row.GetComponent<UIScrollItem_ResultCharacter>());
 			}	
 		}
 	}
@@ -175,7 +175,7 @@ public class UIPopupGameResult : UIPopup
 		// The one-second delay lets the popup appear before the reward icons start flying.
 		StartCoroutine (ShowWait (1f, delegate
 		{
-			AccuireItem();
+			AcquireItem();
 		}));
 
 		showAdsFlag = false;
@@ -307,7 +307,7 @@ public class UIPopupGameResult : UIPopup
 	/// Gold and exp fly in parallel, but only the exp branch, or its absence, goes on to
 	/// ShowRewardBox. Gold alone never leads to the chest step.
 	/// </summary>
-	public void AccuireItem()
+	public void AcquireItem()
 	{
 		if (resultInfo.gold > 0)
 		{
@@ -334,7 +334,7 @@ public class UIPopupGameResult : UIPopup
                         }
                         UIManager.instance.GetPopup.OpenPopup_LevelUp(
                             Immortal<UserDataManager>.instance.GetGrade(),
-                            unlockCharacterList.Count > 0 ? true : false,
+                            unlockCharacterList.Count > 0,
                             delegate
                         {
                             // Only the first unlocked character gets a GetCharacter popup. Any
@@ -384,19 +384,19 @@ public class UIPopupGameResult : UIPopup
     /// </summary>
     public void StartAttach(GameObject  target,GameObject item, Action finish)
     {
-        GameObject		Copy = Instantiate(item as GameObject);
-        Copy.transform.SetParent(gameObject.transform.parent);
-        Copy.transform.position = item.transform.position;
-        Copy.transform.localScale = item.transform.localScale;
+        GameObject		copy = Instantiate(item);
+        copy.transform.SetParent(gameObject.transform.parent);
+        copy.transform.position = item.transform.position;
+        copy.transform.localScale = item.transform.localScale;
 
-        TweenCurvePosition temp = Copy.GetComponent<TweenCurvePosition>();
-        temp.SetTarget(Copy.transform);
-        temp.From = Copy.transform.position;
-        temp.To = target.transform.position;
-        temp.Play();
-        temp.SetStopCallback(delegate()
+        TweenCurvePosition tween = copy.GetComponent<TweenCurvePosition>();
+        tween.SetTarget(copy.transform);
+        tween.From = copy.transform.position;
+        tween.To = target.transform.position;
+        tween.Play();
+        tween.SetStopCallback(delegate()
         {
-            Destroy(Copy);
+            Destroy(copy);
             finish();
         });
     }
@@ -527,17 +527,17 @@ public class UIPopupGameResult : UIPopup
 		{
 			delay = 0.1f;
 		}
-		float checkTime = TimeManager.instance.GetGameTime();;
+		float checkTime = TimeManager.instance.GetGameTime();
 		float waitTime = 0;
 
 		while(add < resultInfo.gem)
 		{
 			yield return new WaitForSeconds(0.016666f);
-			float pluse = TimeManager.instance.GetGameTime() - checkTime;
+			float delta = TimeManager.instance.GetGameTime() - checkTime;
 			checkTime = TimeManager.instance.GetGameTime();
 			// Game time is accumulated and the excess over delay is carried over, so the step rate
 			// does not drift with frame length.
-			waitTime += pluse;
+			waitTime += delta;
 			if (waitTime > delay)
 			{
 				waitTime -= delay;

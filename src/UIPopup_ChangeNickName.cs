@@ -6,7 +6,6 @@
  * broadcasts a ChangeNickName message and refreshes the player's rank info, or puts the old name
  * back.
  */
-using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,11 +20,10 @@ public class UIPopup_ChangeNickName : UIPopup {
 
     // Use this for initialization
     private void Start() {
-        InputField inputField = this.inputNickName;
         // 입력한 닉네에 허용하지 않는 문자열 제거
-        inputField.onValidateInput = (InputField.OnValidateInput)Delegate.Combine(inputField.onValidateInput, (InputField.OnValidateInput)((string input, int charIndex, char addedChar) => {
-            return this.MyValidate(addedChar);
-        }));
+        inputNickName.onValidateInput += (string input, int charIndex, char addedChar) => {
+            return MyValidate(addedChar);
+        };
     }
 
     // Update is called once per frame

@@ -74,13 +74,13 @@ public class UIPopup_GetCharacter : UIPopup {
 
         // Every renderer's sortingOrder is raised by 10 (for example, 0 becomes 10) and its object
         // moved to the UI layer; only objects that hold a renderer change layer, not the root.
-        Renderer[] componentsInChildren = createCharacter.GetComponentsInChildren<Renderer>();
-        int num = 0;
-        while (num < componentsInChildren.Length) {
-            Renderer obj = componentsInChildren[num];
-            obj.sortingOrder = obj.sortingOrder + 10;
-            obj.gameObject.layer = LayerMask.NameToLayer("UI");
-            num++;
+        Renderer[] renderers = createCharacter.GetComponentsInChildren<Renderer>();
+        int i = 0;
+        while (i < renderers.Length) {
+            Renderer renderer = renderers[i];
+            renderer.sortingOrder = renderer.sortingOrder + 10;
+            renderer.gameObject.layer = LayerMask.NameToLayer("UI");
+            i++;
         }
     }
 }

@@ -55,8 +55,7 @@ public class UIPopup_ShopCard : UIPopup
 
             for (int i = 0; i < MonoBehaviourSingleton<GameConfig>.instance.GetCardSlotAmount; i++)
             {
-                GameObject clone = null;
-                clone = Instantiate(listItem);
+                GameObject clone = Instantiate(listItem);
                 clone.transform.SetParent(contentsParent.transform);
                 itemList.Add(clone.GetComponent<UIScrollItem_CardShopItem>());
                 clone.transform.localPosition = Vector3.zero;
@@ -100,15 +99,15 @@ public class UIPopup_ShopCard : UIPopup
            {
                if (chestShopProducts.ContainsKey(cards[i].cardNo))
                {
-                   TableChestShopInfo characterInfo = chestShopProducts[cards[i].cardNo];
+                   TableChestShopInfo product = chestShopProducts[cards[i].cardNo];
                    
                    if (i == 0)
                     {
-                        itemList[i].InitItem(characterInfo, true);
+                        itemList[i].InitItem(product, true);
                     }
                    else
                     {
-                        itemList[i].InitItem(characterInfo, false);
+                        itemList[i].InitItem(product, false);
                    }
                    
                    itemList[i].gameObject.SetActive(true);
@@ -181,9 +180,7 @@ public class UIPopup_ShopCard : UIPopup
         if (this.gameObject.activeSelf == false)
             return;
 
-        UIMessageDefine id = message.messageID;
-
-        switch (id)
+        switch (message.messageID)
         {
             case UIMessageDefine.AccuieCardCharacter:
                 {

@@ -197,9 +197,9 @@ public class UIScrollItem_CardShopItem : MonoBehaviour {
 			message.param3 = info.Amount1;
 			Immortal<UIMessageProcess>.instance.ProcessMessage (message);
 
-			UIMessage cb = new UIMessage( );
-			cb.messageID = UIMessageDefine.UpgradeCharacterState;
-			Immortal<UIMessageProcess>.instance.ProcessMessage (cb);
+			UIMessage upgradeMessage = new UIMessage( );
+			upgradeMessage.messageID = UIMessageDefine.UpgradeCharacterState;
+			Immortal<UIMessageProcess>.instance.ProcessMessage (upgradeMessage);
 		}
 
 		// Marking the product taken happens for every item type, not only characters.
@@ -209,9 +209,9 @@ public class UIScrollItem_CardShopItem : MonoBehaviour {
 
 		// The buy buttons hide at once; the refresh that shows the disabled one waits 0.5 s so it
 		// comes after the grant feedback.
-		StartCoroutine (ShowWait (0.5f, (System.Action)(() => {
+		StartCoroutine (ShowWait (0.5f, () => {
 			RefreshItem();
-		})));
+		}));
 	}
 
 	public void UpdateCardAmount(int currentAmount, int addAmount)

@@ -200,7 +200,7 @@ public class UIScrollItem_Character : MonoBehaviour {
 		Lv.GetComponent<TweenCurveScale> ().Play (true);
 	}
 
-	public void SetFreeRaminTimeInfo()
+	public void SetFreeRemainTimeInfo()
 	{
 		CharacterPlayUseInfo useInfo = MonoBehaviourSingleton<GamePlayManager> .instance.GetCharacterUseInfo (info.No);
 
@@ -291,9 +291,9 @@ public class UIScrollItem_Character : MonoBehaviour {
 			{
 				StopCoroutine (addAmountCo);
 			}
-			addAmountCo = StartCoroutine (Attach (prevAmount, addAmount, nextAbility.upgradeNeedAmount, false, (System.Action<int>)((int finish) => {
+			addAmountCo = StartCoroutine (Attach (prevAmount, addAmount, nextAbility.upgradeNeedAmount, false, (int finish) => {
 				
-			})));
+			}));
 		} 
 		else
 		{
@@ -301,9 +301,9 @@ public class UIScrollItem_Character : MonoBehaviour {
 			{
 				StopCoroutine (addAmountCo);
 			}
-			addAmountCo = StartCoroutine (Attach (prevAmount, addAmount, 0, true, (System.Action<int>)((int finish) => {
+			addAmountCo = StartCoroutine (Attach (prevAmount, addAmount, 0, true, (int finish) => {
 
-			})));
+			}));
 		}
 	}
 

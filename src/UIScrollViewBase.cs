@@ -206,22 +206,22 @@ public class UIScrollViewBase : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 
 		for (int i = 0; i < totalItemCount; i++)
 		{
-			var obj = GetSelectItem(i);
+			var candidate = GetSelectItem(i);
 
-			if (obj == null)
+			if (candidate == null)
 				continue;
-			if (!obj.activeSelf)
+			if (!candidate.activeSelf)
 				continue;
 
 			float offset = 0f;
 
 			if (scrollType == scrollDir.horizontal)
 			{
-				offset = Mathf.Abs(center - obj.transform.position.x);
+				offset = Mathf.Abs(center - candidate.transform.position.x);
 			}
 			else if (scrollType == scrollDir.vertical)
 			{
-				offset = Mathf.Abs(center - obj.transform.position.y);
+				offset = Mathf.Abs(center - candidate.transform.position.y);
 			}
 
 			if (offset < minValue)

@@ -32,12 +32,12 @@ public class UIScrollView_LobbyCharacter : MonoBehaviour
 		// the layout decides where it sits, not the prefab.
 		for (int i = 0; i < 5; i++)
 		{
-			GameObject gameObject = GameObject.Instantiate<GameObject>(item);
-			gameObject.transform.SetParent(contentsParent.transform);
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.SetActive(false);
-			itemList.Add(gameObject.GetComponent<UIScrollItem_LobbyCharacter>());
+			GameObject clone = GameObject.Instantiate<GameObject>(item);
+			clone.transform.SetParent(contentsParent.transform);
+			clone.transform.localPosition = Vector3.zero;
+			clone.transform.localScale = Vector3.one;
+			clone.SetActive(false);
+			itemList.Add(clone.GetComponent<UIScrollItem_LobbyCharacter>());
 		}
 	}
 
