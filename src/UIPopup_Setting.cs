@@ -422,15 +422,15 @@ public class UIPopup_Setting : UIPopup
         }
         else
         {
-            foreach (KeyValuePair<int, TableCharacterInfo> characters in Singleton<TableManager>.instance.CharacterList)
+            foreach (KeyValuePair<int, TableCharacterInfo> character in Singleton<TableManager>.instance.CharacterList)
             {
-                if (characters.Value.isDefault == 2)
+                if (character.Value.isDefault == 2)
                 {                    
-                    if (Immortal<UserDataManager>.instance.GetCharacterInfo(characters.Key) == null)
+                    if (Immortal<UserDataManager>.instance.GetCharacterInfo(character.Key) == null)
                     {
-                        Immortal<UserDataManager>.instance.AddNewCharacter(characters.Key);
+                        Immortal<UserDataManager>.instance.AddNewCharacter(character.Key);
 
-                        MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_GetCharacter(characters.Key, delegate (int result)
+                        MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_GetCharacter(character.Key, delegate (int result)
                         {
                             MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(false);
                         });
@@ -438,7 +438,7 @@ public class UIPopup_Setting : UIPopup
                         inputCoupon.text = "";
 
                         MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("CouponCharacter");
-                        MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("GetCharacter_" + characters.Key.ToString());
+                        MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("GetCharacter_" + character.Key.ToString());
                         break;
                     }
                 }
