@@ -24,8 +24,8 @@ class AES256Cipher
 		{
 			using (CryptoStream cs = new CryptoStream(ms, encrypt, CryptoStreamMode.Write))
 			{
-				byte[] xXml = Encoding.UTF8.GetBytes(Input);
-				cs.Write(xXml, 0, xXml.Length);
+				byte[] inputBytes = Encoding.UTF8.GetBytes(Input);
+				cs.Write(inputBytes, 0, inputBytes.Length);
 			}
 			encrypted = ms.ToArray();
 		}
@@ -47,21 +47,21 @@ class AES256Cipher
 
 		ICryptoTransform decrypt = aes.CreateDecryptor();
 
-		byte[] xBuff = null;
+		byte[] decrypted = null;
 
 		using (MemoryStream ms = new MemoryStream())
 		{
 			using (CryptoStream cs = new CryptoStream(ms, decrypt, CryptoStreamMode.Write))
 			{
-				byte[] xXml = System.Convert.FromBase64String(Input);
-				cs.Write(xXml, 0, xXml.Length);
+				byte[] inputBytes = System.Convert.FromBase64String(Input);
+				cs.Write(inputBytes, 0, inputBytes.Length);
 			}
 
-			xBuff = ms.ToArray();
+			decrypted = ms.ToArray();
 		}
 		decrypt.Dispose();
 		aes.Dispose();
 
-		return Encoding.UTF8.GetString(xBuff);
+		return Encoding.UTF8.GetString(decrypted);
 	}
 }

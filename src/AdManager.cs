@@ -55,8 +55,8 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
     /// </summary>
     private delegate void ShowAdsFunc(AdsType adsType, Action<int, int> result);
 
-    private List<ShowAdsFunc2> showInterstitialAdsTypePrioty = new List<ShowAdsFunc2>();
-    private delegate void ShowAdsFunc2(Action<int> result);
+    private List<ShowInterstitialAdsFunc> showInterstitialAdsTypePrioty = new List<ShowInterstitialAdsFunc>();
+    private delegate void ShowInterstitialAdsFunc(Action<int> result);
 
     /// <summary>
     /// Calls back 0 when no provider is registered or none was ready; otherwise with the provider's
@@ -71,7 +71,7 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
         }
 
         int showIndex = 0;
-        ShowAdsFunc2 showInterstitialFunc = showInterstitialAdsTypePrioty[showIndex];
+        ShowInterstitialAdsFunc showInterstitialFunc = showInterstitialAdsTypePrioty[showIndex];
         ShowInterstitial(showInterstitialFunc, showIndex, showResult);
     }
 
@@ -79,7 +79,7 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
     /// Recurses through the list from the callback, so the next provider starts only after the
     /// previous one answers.
     /// </summary>
-    private void ShowInterstitial(ShowAdsFunc2 showAds, int index, Action<int> showResult)
+    private void ShowInterstitial(ShowInterstitialAdsFunc showAds, int index, Action<int> showResult)
     {
         showAds((result) => 
         {
@@ -89,7 +89,7 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
                 // stops at the end of the list.
                 if (++index < showInterstitialAdsTypePrioty.Count)
                 {
-                    ShowAdsFunc2 showInterstitialFunc2 = showInterstitialAdsTypePrioty[index];
+                    ShowInterstitialAdsFunc showInterstitialFunc2 = showInterstitialAdsTypePrioty[index];
                     ShowInterstitial(showInterstitialFunc2, index, showResult);
                     return;
                 }

@@ -87,7 +87,7 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
     /// Index into bannerListCustom of the video last started by ShowVideoBanner, read by its click
     /// handler.
     /// </summary>
-    int currentSelectVidioCustomIndex = 0;
+    int currentSelectVideoCustomIndex = 0;
 
     /// <summary>
     /// Length of one refresh period in hours; with 24 the saved period count changes once a day,
@@ -182,13 +182,13 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
 
         int last = PlayerPrefs.GetInt("BannerInfo3", 0);
         TimeSpan timeDiff = DateTime.Now.ToLocalTime() - new DateTime(2019, 1, 1, 0, 0, 0, 0).ToLocalTime();
-        int hour = (int)timeDiff.TotalSeconds / (3600 * bannerRefreshTime);
+        int period = (int)timeDiff.TotalSeconds / (3600 * bannerRefreshTime);
 
         // The lists are cleared first so repeated loads don't stack duplicate entries.
         bannerList.Clear();
         bannerListCustom.Clear();
 
-        if (hour != last)
+        if (period != last)
         {
             StartCoroutine(GetBannerInfo());
         }
@@ -666,11 +666,11 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
     void SaveBannerTime()
     {
         TimeSpan timeDiff = DateTime.Now.ToLocalTime() - new DateTime(2019, 1, 1, 0, 0, 0, 0).ToLocalTime();
-        int hour = (int)timeDiff.TotalSeconds;
+        int period = (int)timeDiff.TotalSeconds;
 
-        hour = hour / (3600 * bannerRefreshTime);
+        period = period / (3600 * bannerRefreshTime);
 
-        PlayerPrefs.SetInt("BannerInfo3", hour);
+        PlayerPrefs.SetInt("BannerInfo3", period);
         PlayerPrefs.Save();
     }
 
@@ -736,7 +736,7 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
                 AdsVideo.GetComponent<VideoPlayer>().url = path;
                 AdsVideo.GetComponent<VideoPlayer>().Play();
 
-                currentSelectVidioCustomIndex = selectIndex;
+                currentSelectVideoCustomIndex = selectIndex;
 
                 // Removing the listener first keeps a single listener however many times the
                 // banner is shown.
@@ -762,8 +762,8 @@ public class BannerManager : MonoBehaviourSingleton<BannerManager>
     /// </summary>
     void CustomVideoListener()
     {
-        Application.OpenURL(string.Format("https://play.google.com/store/apps/details?id={0}", bannerListCustom[currentSelectVidioCustomIndex].productID));
+        Application.OpenURL(string.Format("https://play.google.com/store/apps/details?id={0}", bannerListCustom[currentSelectVideoCustomIndex].productID));
 
-        SendUnityEvent(bannerListCustom[currentSelectVidioCustomIndex].productID, bannerListCustom[currentSelectVidioCustomIndex].url);
+        SendUnityEvent(bannerListCustom[currentSelectVideoCustomIndex].productID, bannerListCustom[currentSelectVideoCustomIndex].url);
     }
 }

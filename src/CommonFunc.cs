@@ -12,14 +12,14 @@ public class CommonFunc
         v.z = 0;
         Quaternion q = Quaternion.FromToRotation(v, Vector3.right);
 
-        Vector3 ee = q.eulerAngles;
+        Vector3 euler = q.eulerAngles;
         //angle ~= e.z
-        if (ee.z > 180)
+        if (euler.z > 180)
         {
-            ee.z -= 360f;
+            euler.z -= 360f;
         }
 
-        return ee.z * -1;
+        return euler.z * -1;
     }
 
     /// <summary>
@@ -31,13 +31,13 @@ public class CommonFunc
         v.y = 0;
         Quaternion q = Quaternion.FromToRotation(v, Vector3.forward);
 
-        Vector3 ee = q.eulerAngles;
-        if (ee.y > 180)
+        Vector3 euler = q.eulerAngles;
+        if (euler.y > 180)
         {
-            ee.y -= 360f;
+            euler.y -= 360f;
         }
 
-        return ee.y * -1;
+        return euler.y * -1;
     }
 
     /// <summary>

@@ -388,10 +388,10 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 					if (remainDay >= 0)
 					{
 						int remainTime = MonoBehaviourSingleton<TimeManager>.instance.GetNextDayRemainTime() + (remainDay * (24 * 60 * 60)) + TodayPassTime;
-						LanguageInfo writerInfo2 = Singleton<TableManager>.instance.GetLanguageWord(2620, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
-						if (writerInfo2 != null)
+						LanguageInfo dayLoginMsgInfo = Singleton<TableManager>.instance.GetLanguageWord(2620, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+						if (dayLoginMsgInfo != null)
 						{
-							NotificationManager.Send(new TimeSpan(0, 0, remainTime), writerName, writerInfo2.Text, new Color(0, 0.6f, 1), Assets.SimpleAndroidNotifications.Enums.NotificationIcon.Bell, false);
+							NotificationManager.Send(new TimeSpan(0, 0, remainTime), writerName, dayLoginMsgInfo.Text, new Color(0, 0.6f, 1), Assets.SimpleAndroidNotifications.Enums.NotificationIcon.Bell, false);
 						}
 					}
 				}

@@ -16,29 +16,29 @@ public class GenerateUserIndex
 		int s = sn;
 
 		string initTable = "ABCDEFGHIJKLMNPQRSTUVWXYZ123456789";
-		int targetCodeLength = initTable.Length;
+		int codeBase = initTable.Length;
 
-		List<int> value = new List<int>();
+		List<int> digits = new List<int>();
 
 		// Collects base-34 digits lowest first; the do-while makes zero still yield one digit.
 		// Example: 35 gives digits 1 and 1, written BB.
 		do
 		{
-			value.Add(s % targetCodeLength);
-			s = (int)Mathf.Floor(s / targetCodeLength);
+			digits.Add(s % codeBase);
+			s = (int)Mathf.Floor(s / codeBase);
 		} while (s > 0);
 
 		string code = "";
 
 		// Fill requested pad
-		for (int i = 0; i < fillCount - value.Count; i++)
+		for (int i = 0; i < fillCount - digits.Count; i++)
 		{
 			code += "0";
 		}
 
-		for (int i = value.Count - 1; i >= 0; i--)
+		for (int i = digits.Count - 1; i >= 0; i--)
 		{
-			code += initTable[value[i]];
+			code += initTable[digits[i]];
 		}
 
 		return code;

@@ -177,7 +177,7 @@ public class GooglePlayGame : MonoBehaviourSingleton<GooglePlayGame>
 	/// Reports full progress, 100, which unlocks the achievement; the useGooglePlayGame flag is not
 	/// checked here.
 	/// </summary>
-	public void SetAchievemntGame(string key)
+	public void SetAchievementGame(string key)
 	{
 		Social.ReportProgress(key, 100.0f,  (bool success) => {
 		});

@@ -76,19 +76,19 @@ namespace GoogleMobileAds
 
 			#region Interstitial callback handlers
 
-			public void HandleAdLoaded2(object sender, System.EventArgs args)
+			public void HandleInterstitialLoaded(object sender, System.EventArgs args)
 			{
 				Debug.Log("////////////////1");
 			}
-			public void HandleAdFailedToLoad2(object sender, System.EventArgs args)
+			public void HandleInterstitialFailedToLoad(object sender, System.EventArgs args)
 			{
 				Debug.Log("////////////////2");
 			}
-			public void HandleAdOpened2(object sender, System.EventArgs args)
+			public void HandleInterstitialOpened(object sender, System.EventArgs args)
 			{
 				Debug.Log("////////////////3");
 			}
-			public void HandleAdClosing2(object sender, System.EventArgs args)
+			public void HandleInterstitialClosing(object sender, System.EventArgs args)
 			{
 				Debug.Log("////////////////4");
 				// After firing the callback it asks for the next interstitial so one is preloaded.
@@ -98,7 +98,7 @@ namespace GoogleMobileAds
 				}
 				RequestInterstitial();
 			}
-			public void OnAdLeavingApplication2(object sender, System.EventArgs args)
+			public void OnInterstitialLeavingApplication(object sender, System.EventArgs args)
 			{
 				Debug.Log("////////////////5");
 			}
