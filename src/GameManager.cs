@@ -89,7 +89,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 
 	void CheckUnlockCharacter()
 	{
-		List<int> unlockCharacterList = Immortal<UserDataManager>.instance.IsDayLoginUnlockCharacter();
+		List<int> unlockCharacterList = Immortal<UserDataManager>.instance.GetDayLoginUnlockCharacter();
 		if(unlockCharacterList.Count > 0)
 		{
 			for (int i = 0; i < unlockCharacterList.Count; i++)

@@ -27,9 +27,9 @@ public class ObjectPoolDictionary<T, K> where K : class
 	/// </summary>
 	public K Find(T _key)
 	{
-		K read = null;
-		if (dictObject.TryGetValue(_key, out read))
-			return read;
+		K value = null;
+		if (dictObject.TryGetValue(_key, out value))
+			return value;
 		return null;
 	}
 

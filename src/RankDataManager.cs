@@ -86,15 +86,15 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 						if (strsplit.Length > 0)
 						{
 							int index = 0;
-							var strResult = int.Parse(strsplit[index++]);
-							if (strResult == 1)
+							var resultCode = int.Parse(strsplit[index++]);
+							if (resultCode == 1)
 							{
 								var strUserID = strsplit[index++];
 								if (sendResult != null) sendResult(1, strUserID);
 							}
 							else
 							{
-								if (sendResult != null) sendResult(strResult, null);
+								if (sendResult != null) sendResult(resultCode, null);
 							}
 						}
 						else
@@ -157,12 +157,12 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 						if (strsplit.Length > 0)
 						{
 							int index = 0;
-							var strResult = int.Parse(strsplit[index++]);
-							if (strResult == 0)
+							var resultCode = int.Parse(strsplit[index++]);
+							if (resultCode == 0)
 							{
 								if (sendResult != null) sendResult(0);
 							}
-							else if (strResult == 1)
+							else if (resultCode == 1)
 							{
 								int srank = int.Parse(strsplit[index++]);
 
@@ -236,12 +236,12 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 						if (strsplit.Length > 0)
 						{
 							int index = 0;
-							var strResult = int.Parse(strsplit[index++]);
-							if (strResult == 0)
+							var resultCode = int.Parse(strsplit[index++]);
+							if (resultCode == 0)
 							{
 								if (sendResult != null) sendResult(0);
 							}
-							else if (strResult == 1)
+							else if (resultCode == 1)
 							{
 								int srank = int.Parse(strsplit[index++]);
 								int sscore = int.Parse(strsplit[index++]);
@@ -323,8 +323,8 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 						if (strsplit.Length > 0)
 						{
 							int index = 0;
-							var strResult = int.Parse(strsplit[index++]);
-							if (strResult == 0)
+							var resultCode = int.Parse(strsplit[index++]);
+							if (resultCode == 0)
 							{
 								if (rankList != null)
 								{
@@ -333,7 +333,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 								}
 								if (sendResult != null) sendResult(null);
 							}
-							else if (strResult == 1)
+							else if (resultCode == 1)
 							{
 								int pageCurrent = int.Parse(strsplit[index++]);
 								int pageMax = int.Parse(strsplit[index++]);
@@ -433,8 +433,8 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 						if (strsplit.Length > 0)
 						{
 							int index = 0;
-							var strResult = int.Parse(strsplit[index++]);
-							if (sendResult != null) sendResult(strResult);
+							var resultCode = int.Parse(strsplit[index++]);
+							if (sendResult != null) sendResult(resultCode);
 						}
 						else
 						{
@@ -495,13 +495,13 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 						if (strsplit.Length > 0)
 						{
 							int index = 0;
-							var strResult = int.Parse(strsplit[index++]);
+							var resultCode = int.Parse(strsplit[index++]);
 
-							if (strResult == 0)
+							if (resultCode == 0)
 							{
 								if (sendResult != null) sendResult(0, 0);
 							}
-							else if (strResult == 1)
+							else if (resultCode == 1)
 							{
 								int srank = int.Parse(strsplit[index++]);
 								int sscore = int.Parse(strsplit[index++]);
@@ -560,12 +560,12 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 						if (strsplit.Length > 0)
 						{
 							int index = 0;
-							var strResult = int.Parse(strsplit[index++]);
-							if (strResult == 0)
+							var resultCode = int.Parse(strsplit[index++]);
+							if (resultCode == 0)
 							{
 								if (sendResult != null) sendResult(0);
 							}
-							else if (strResult == 1)
+							else if (resultCode == 1)
 							{
 								int season = int.Parse(strsplit[index++]);
 								if (sendResult != null) sendResult(season);

@@ -115,9 +115,9 @@ public class UserDataManager : Immortal<UserDataManager>
         if (jsonData.Length > 0)
         {
             string key = "<LOCAL_SAVE_AES256_KEY_32_CHARS>";
-            string enc = AES256Cipher.AES_decrypt(jsonData, key);
+            string json = AES256Cipher.AES_decrypt(jsonData, key);
             // The whole profile object is replaced, so anything set on it before Load is lost.
-            userData = JsonUtility.FromJson<UserData>(enc);
+            userData = JsonUtility.FromJson<UserData>(json);
         }
         else
         {
@@ -369,13 +369,13 @@ public class UserDataManager : Immortal<UserDataManager>
         {
             return 1;
         }
-        int temp = 0;
+        int levelSum = 0;
         for (int i = 0; i < userData.characterList.Count; i++)
         {
-            temp += userData.characterList[i].lv;
+            levelSum += userData.characterList[i].lv;
         }
         // The average is rounded down. For example, levels 1, 2 and 2 give 5/3, which floors to 1.
-        return Mathf.FloorToInt((float)temp/ (float)userData.characterList.Count);
+        return Mathf.FloorToInt((float)levelSum/ userData.characterList.Count);
     }
     public UserCharacterShowAdsInfo GetCharacterShowAdsInfo(int characterNo)
     {
@@ -468,12 +468,12 @@ public class UserDataManager : Immortal<UserDataManager>
             {
                 break;
             }
-            int item = UnityEngine.Random.Range(0, items.Count);
+            int index = UnityEngine.Random.Range(0, items.Count);
             UserShopCardInfo uInfo = new UserShopCardInfo();
-            uInfo.cardNo = items[item];
+            uInfo.cardNo = items[index];
             uInfo.state = 0;
             userData.shopCardList.Add(uInfo);
-            items.RemoveAt(item);
+            items.RemoveAt(index);
         }
         // The refresh timestamp is updated even if no card was picked.
         userData.shopCardRefreshTime = MonoBehaviourSingleton<TimeManager>.instance.GetCurrentTime();
@@ -515,7 +515,7 @@ public class UserDataManager : Immortal<UserDataManager>
         return 0;
     }
 
-    public List<int> IsDayLoginUnlockCharacter()
+    public List<int> GetDayLoginUnlockCharacter()
     {
         List<int> ret=new List<int>();
         foreach (KeyValuePair<int, TableCharacterInfo> ch in Singleton<TableManager>.instance.CharacterList)
@@ -560,7 +560,6 @@ public class UserDataManager : Immortal<UserDataManager>
     /// </summary>
     public bool IsLvUpUnlockCharacter()
     {
-        List<int> ret = new List<int>();
         foreach (KeyValuePair<int, TableCharacterInfo> ch in Singleton<TableManager>.instance.CharacterList)
         {
             UserCharacterInfo cInfo = GetCharacterInfo(ch.Key);
@@ -749,10 +748,10 @@ public class UserDataManager : Immortal<UserDataManager>
     {
         string key = "<BACKUP_DATA_AES256_KEY_32CHARS>";
 
-        string enc = AES256Cipher.AES_decrypt(data, key);
+        string json = AES256Cipher.AES_decrypt(data, key);
         // The import replaces the whole profile and saves it at once. The settings and login data
         // in EtcUserInfo are untouched.
-        userData = JsonUtility.FromJson<UserData>(enc);
+        userData = JsonUtility.FromJson<UserData>(json);
 
         Save();
     }
